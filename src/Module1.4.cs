@@ -835,6 +835,6 @@ internal partial class Module1
 	internal static unsafe bool CreateMassaScale(MassaVpmUnmanagedWrapper* _this, int port, int baudRate, int portTimeoutInMs, double priceFactor)
 	{
 		*(double*)((nint)_this + 8) = priceFactor;
-		return gga((ads*)_this).Create(port, baudRate, portTimeoutInMs);
+		return ResolveMassaVpmDriver((g.MassaVpmHandle*)_this).Create(port, baudRate, portTimeoutInMs);
 	}
 }

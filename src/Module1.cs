@@ -674,7 +674,7 @@ internal partial class Module1
 		uint pointer = (uint)(*(int*)holder);
 		if (pointer != 0u)
 		{
-			delete(pointer, 2u);
+			delete((void*)pointer, 2u);
 		}
 	}
 
@@ -941,7 +941,7 @@ internal partial class Module1
 		uint node = (uint)(*(int*)((nint)holder + 4));
 		if (node != 0u)
 		{
-			delete(node, 40u);
+			delete((void*)node, 40u);
 		}
 	}
 
@@ -1068,7 +1068,7 @@ internal partial class Module1
 		uint node = (uint)(*(int*)((nint)holder + 4));
 		if (node != 0u)
 		{
-			delete(node, 52u);
+			delete((void*)node, 52u);
 		}
 	}
 

@@ -1,0 +1,363 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+using Brarovo.braratroVideoSecurity.AgentC;
+using std;
+using g;
+
+internal enum Progress
+{
+	NotStarted,
+	Started,
+	Finished
+}
+
+internal enum __scrt_native_startup_state
+{
+	__scrt_native_startup_not_started,
+	__scrt_native_startup_initializing,
+	__scrt_native_startup_initialized
+}
+
+internal unsafe partial class Module1
+{
+	internal static int eav;
+	internal static bool eau;
+	internal static bool ebb;
+	internal static bool eay;
+	internal static bool eas;
+	internal static bool IsShutdownPending;
+	internal static int PrimaryCount;
+	internal static int SecondaryCount;
+	internal static uint __scrt_native_dllmain_reason;
+	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
+	internal static _Fac_node* ebn;
+	internal static delegate*<void>* ebo;
+	internal static delegate*<void>* ebs;
+	internal static uint ebp;
+	internal static delegate*<void>* __onexitbegin_app_domain;
+	internal static delegate*<void>* __onexitend_app_domain;
+	internal static uint __exit_list_size_app_domain;
+	internal static Progress PrimaryProgress;
+	internal static Progress SecondaryProgress;
+	internal static Progress TertiaryProgress;
+	internal static Progress FinalProgress;
+	internal static void* ContextPointer;
+	internal static int ContextFlag;
+
+	[ThreadStatic]
+	private static IntPtr currentExceptionSlots;
+
+	[DllImport("msvcrt", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
+	internal static extern void* @new(uint _Size);
+
+	[DllImport("msvcrt", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
+	internal static extern void* emh(uint _Bytes);
+
+	[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl)]
+	private static extern void free(void* _Block);
+
+	[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl)]
+	internal static extern void* memmove(void* _Dst, void* _Src, uint _Size);
+
+	[DllImport("msvcrt", EntryPoint = "abort", CallingConvention = CallingConvention.Cdecl)]
+	internal static extern void terminate();
+
+	internal static void delete(void* _Block, uint _Size)
+	{
+		free(_Block);
+	}
+
+	internal static void ecv(uint _Block)
+	{
+		free((void*)_Block);
+	}
+
+	internal static void ect()
+	{
+		throw new Exception("vector too long");
+	}
+
+	internal static void* __current_exception()
+	{
+		return (void*)GetCurrentExceptionSlots();
+	}
+
+	internal static void* __current_exception_context()
+	{
+		return (void*)(GetCurrentExceptionSlots() + 4);
+	}
+
+	private static IntPtr GetCurrentExceptionSlots()
+	{
+		if (currentExceptionSlots == IntPtr.Zero)
+		{
+			currentExceptionSlots = Marshal.AllocHGlobal(8);
+			*(long*)currentExceptionSlots = 0;
+		}
+		return currentExceptionSlots;
+	}
+
+	/// <summary>
+	/// The module's start: what the static constructor of a mixed module does.
+	/// </summary>
+	[ModuleInitializer]
+	[SecuritySafeCritical]
+	internal static void ModuleStart()
+	{
+		LanguageSupport support;
+		InitLanguageSupport(&support);
+		try
+		{
+			LoadCppModule(&support);
+		}
+		finally
+		{
+			FreeLanguageSupportHandle(&support);
+		}
+	}
+
+	[SecurityCritical]
+	internal static void gjj(LanguageSupport* support)
+	{
+		ResetWaitState();
+		ResetExitGuard();
+		ClearStartupFlag();
+		ResetProgressO();
+		ResetProgressR();
+		ResetProgressX();
+		ResetProgressB();
+		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during vtable initialization.\n");
+		PrimaryProgress = Progress.Started;
+		PrimaryProgress = Progress.Finished;
+		InitializeDefaultAppDomain(support);
+		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during native initialization.\n");
+		SecondaryProgress = Progress.Started;
+		SecondaryProgress = Progress.Finished;
+		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during process initialization.\n");
+		TertiaryProgress = Progress.Started;
+		TertiaryProgress = Progress.Finished;
+		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during appdomain initialization.\n");
+		FinalProgress = Progress.Started;
+		_initatexit_app_domain();
+		FinalProgress = Progress.Finished;
+		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during registration for the unload events.\n");
+		AddModuleUninitializeHandler(new EventHandler(OnProcessExit));
+		SecondaryCount = 1;
+		eas = true;
+	}
+
+	[SecurityCritical]
+	internal static void giv()
+	{
+		if (IsNativeStartupPending())
+		{
+			ebb = true;
+			__scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initialized;
+			_initatexit_m();
+			RegisterExitCallback();
+			RegisterAtExit();
+			eau = true;
+		}
+	}
+
+	internal static bool gir()
+	{
+		return true;
+	}
+
+	internal static bool gis()
+	{
+		return false;
+	}
+
+	[SecurityCritical]
+	internal static void gjm()
+	{
+		RunExitCallbacks(null);
+	}
+
+	[SecurityCritical]
+	internal static int _atexit_m(delegate*<void> func)
+	{
+		fixed (uint* size = &ebp)
+		fixed (delegate*<void>** end = &ebs)
+		fixed (delegate*<void>** begin = &ebo)
+		{
+			return _atexit_helper(func, size, end, begin);
+		}
+	}
+
+	[SecurityCritical]
+	internal static void _exit_callback()
+	{
+		RunExitList(ref ebo, ref ebs);
+	}
+
+	[SecurityCritical]
+	internal static void _app_exit_callback()
+	{
+		RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+	}
+
+	/// <summary>
+	/// Runs an encoded exit list from its last entry to its first, frees it and zeroes its
+	/// pointers; the scope taken when the list was set up is left once.
+	/// </summary>
+	private static void RunExitList(ref delegate*<void>* begin, ref delegate*<void>* end)
+	{
+		delegate*<void>* first = (delegate*<void>*)DecodePointer((void*)begin);
+		if (first != null)
+		{
+			delegate*<void>* last = (delegate*<void>*)DecodePointer((void*)end);
+			try
+			{
+				while (--last >= first)
+				{
+					delegate*<void> func = (delegate*<void>)DecodePointer((void*)*last);
+					if (func != null)
+					{
+						func();
+					}
+				}
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(new IntPtr(first));
+				begin = null;
+				end = null;
+				ExitScope();
+			}
+		}
+	}
+
+	[SecurityCritical]
+	internal static object gkd()
+	{
+		ValueType handle = GetStoredValue();
+		return handle == null ? null : ((GCHandle)handle).Target;
+	}
+
+	[SecurityCritical]
+	internal static void gkc(object value)
+	{
+		if (ContextPointer == null)
+		{
+			ContextPointer = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+		}
+		else
+		{
+			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(ContextPointer));
+			handle.Target = value;
+		}
+	}
+
+	[SecurityCritical]
+	internal static void gke()
+	{
+		GCHandle.FromIntPtr(new IntPtr(ContextPointer)).Free();
+		ContextPointer = null;
+	}
+
+	internal static void gjx()
+	{
+		while (ebn != null)
+		{
+			_Fac_node* node = ebn;
+			ebn = (_Fac_node*)(*(int*)node);
+			delete(node, 8u);
+		}
+	}
+
+	internal static void eyq()
+	{
+	}
+}
+
+internal class ModuleLoadException : Exception
+{
+	public ModuleLoadException(string message) : base(message)
+	{
+	}
+
+	public ModuleLoadException(string message, Exception innerException) : base(message, innerException)
+	{
+	}
+}
+
+internal class ModuleLoadExceptionHandlerException : ModuleLoadException
+{
+	public Exception NestedException { get; }
+
+	public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException) : base(message, innerException)
+	{
+		NestedException = nestedException;
+	}
+}
+
+/// <summary>
+/// Runs the module's uninitialize handlers, last added first, when the process exits or the
+/// domain unloads.
+/// </summary>
+internal class ModuleUninitializer
+{
+	internal static ModuleUninitializer _ModuleUninitializer = new ModuleUninitializer();
+	private readonly List<EventHandler> handlers = new List<EventHandler>();
+
+	private ModuleUninitializer()
+	{
+		AppDomain.CurrentDomain.ProcessExit += Uninitialize;
+		AppDomain.CurrentDomain.DomainUnload += Uninitialize;
+	}
+
+	internal void AddHandler(EventHandler handler)
+	{
+		lock (handlers)
+		{
+			handlers.Add(handler);
+		}
+	}
+
+	private void Uninitialize(object sender, EventArgs e)
+	{
+		EventHandler[] pending;
+		lock (handlers)
+		{
+			pending = handlers.ToArray();
+			handlers.Clear();
+		}
+		for (int i = pending.Length - 1; i >= 0; i--)
+		{
+			pending[i](sender, e);
+		}
+	}
+}
+
+internal class ThisModule
+{
+}
+
+/// <summary>
+/// Ties a native video to its managed agent.
+/// </summary>
+internal unsafe class NetVideoEventWrapper
+{
+	private NetVideoManagedImp* m_video;
+	private VideoAgent m_agent;
+
+	public NetVideoEventWrapper(NetVideoManagedImp* video, VideoAgent agent)
+	{
+		m_video = video;
+		m_agent = agent;
+	}
+}
+
+namespace System.Runtime.CompilerServices
+{
+	[AttributeUsage(AttributeTargets.Method, Inherited = false)]
+	internal sealed class ModuleInitializerAttribute : Attribute
+	{
+	}
+}

@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Brarovo.NativeInterop.Tests
+{
+	public unsafe class ModuleTests
+	{
+		private static readonly List<string> calls = new List<string>();
+
+		private static void First() => calls.Add("first");
+		private static void Second() => calls.Add("second");
+		private static void App() => calls.Add("app");
+		private static void Fails() => throw new InvalidOperationException("exit failed");
+
+		private static delegate*<void>* Decode(delegate*<void>* pointer) => (delegate*<void>*)Module1.DecodePointer(pointer);
+
+		private static int AddAppExit(delegate*<void> func)
+		{
+			fixed (uint* size = &Module1.__exit_list_size_app_domain)
+			fixed (delegate*<void>** end = &Module1.__onexitend_app_domain)
+			fixed (delegate*<void>** begin = &Module1.__onexitbegin_app_domain)
+			{
+				return Module1._atexit_helper(func, size, end, begin);
+			}
+		}
+
+		[Fact]
+		public void LoadingTheModuleStartsIt()
+		{
+			Assert.True(Module1.IsInitialized());
+			Assert.Equal(1, Module1.eav);
+			delegate*<void>* begin = Decode(Module1.ebo);
+			Assert.Equal(2, Decode(Module1.ebs) - begin);
+			Assert.True((delegate*<void>)Module1.DecodePointer(begin[0]) == (delegate*<void>)&Module1.gjx);
+			Assert.True((delegate*<void>)Module1.DecodePointer(begin[1]) == (delegate*<void>)&Module1.eyq);
+		}
+
+		[Fact]
+		public void AFailedLoadStepUndoesTheCountAndNamesTheStep()
+		{
+			delegate*<void>* appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
+			uint appSize = Module1.__exit_list_size_app_domain;
+			ModuleUninitializer uninitializer = ModuleUninitializer._ModuleUninitializer;
+			ModuleUninitializer._ModuleUninitializer = null;
+			LanguageSupport support;
+			Module1.InitLanguageSupport(&support);
+			try
+			{
+				Module1.LoadCppModule(&support);
+				Assert.Fail("the load did not fail");
+			}
+			catch (ModuleLoadException e)
+			{
+				Assert.Equal("The C++ module failed to load during registration for the unload events.\n", e.Message);
+				Assert.IsType<NullReferenceException>(e.InnerException);
+				Assert.Equal(1, Module1.eav);
+				Assert.True(Module1.__onexitbegin_app_domain == null);
+			}
+			finally
+			{
+				Module1.FreeLanguageSupportHandle(&support);
+				ModuleUninitializer._ModuleUninitializer = uninitializer;
+				Module1.SecondaryCount = 1;
+				Module1.__onexitbegin_app_domain = appBegin;
+				Module1.__onexitend_app_domain = appEnd;
+				Module1.__exit_list_size_app_domain = appSize;
+			}
+		}
+
+		[Fact]
+		public void ACleanupThatThrowsKeepsBothExceptions()
+		{
+			delegate*<void>* appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
+			uint appSize = Module1.__exit_list_size_app_domain;
+			Module1._initatexit_app_domain();
+			AddAppExit(&Fails);
+			System.Threading.Interlocked.Increment(ref Module1.eav);
+			Exception cause = new Exception("load step failed");
+			try
+			{
+				ModuleLoadExceptionHandlerException e = Assert.Throws<ModuleLoadExceptionHandlerException>(() => Module1.CleanupAfterFailure(null, cause));
+				Assert.Same(cause, e.InnerException);
+				Assert.Equal("exit failed", e.NestedException.Message);
+				Assert.Equal(1, Module1.eav);
+			}
+			finally
+			{
+				Module1.__onexitbegin_app_domain = appBegin;
+				Module1.__onexitend_app_domain = appEnd;
+				Module1.__exit_list_size_app_domain = appSize;
+			}
+		}
+
+		[Fact]
+		public void ProcessExitRunsTheExitListsOnce()
+		{
+			delegate*<void>* begin = Module1.ebo, end = Module1.ebs, appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
+			uint size = Module1.ebp, appSize = Module1.__exit_list_size_app_domain;
+			calls.Clear();
+			try
+			{
+				Module1.SecondaryCount = 0;
+				Module1.OnProcessExit(null, EventArgs.Empty);
+				Assert.Equal(1, Module1.eav);
+				Module1.SecondaryCount = 1;
+				Module1._initatexit_m();
+				Module1._atexit_m(&First);
+				Module1._atexit_m(&Second);
+				Module1._atexit_m(&Module1.gjx);
+				Module1.PushFacetNode(null);
+				Module1.PushFacetNode(null);
+				Module1._initatexit_app_domain();
+				AddAppExit(&App);
+				Module1.OnProcessExit(null, EventArgs.Empty);
+				Module1.OnProcessExit(null, EventArgs.Empty);
+				Assert.Equal(new[] { "app", "second", "first" }, calls);
+				Assert.Equal(0, Module1.eav);
+				Assert.True(Module1.ebn == null && Module1.ebo == null && Module1.__onexitbegin_app_domain == null);
+				Assert.False(Module1.eau || Module1.ebb);
+			}
+			finally
+			{
+				Module1.eav = 1;
+				Module1.PrimaryCount = 0;
+				Module1.SecondaryCount = 1;
+				Module1.eau = Module1.ebb = true;
+				Module1.ebo = begin;
+				Module1.ebs = end;
+				Module1.ebp = size;
+				Module1.__onexitbegin_app_domain = appBegin;
+				Module1.__onexitend_app_domain = appEnd;
+				Module1.__exit_list_size_app_domain = appSize;
+			}
+		}
+
+		[Fact]
+		public void TheExitListRefusesNullAndGrowsKeepingEncodedEntries()
+		{
+			uint size = 32;
+			delegate*<void>* begin = (delegate*<void>*)Module1.EncodePointer((void*)Marshal.AllocHGlobal(128));
+			delegate*<void>* end = begin;
+			Assert.Equal(-1, Module1._atexit_helper(null, &size, &end, &begin));
+			for (int i = 0; i < 33; i++)
+			{
+				Assert.Equal(0, Module1._atexit_helper(&First, &size, &end, &begin));
+			}
+			Assert.Equal(64u, size);
+			Assert.Equal(33, Decode(end) - Decode(begin));
+			for (delegate*<void>* entry = Decode(begin); entry < Decode(end); entry++)
+			{
+				Assert.True(*entry != (delegate*<void>)&First);
+				Assert.True((delegate*<void>)Module1.DecodePointer(*entry) == (delegate*<void>)&First);
+			}
+			Marshal.FreeHGlobal((IntPtr)Decode(begin));
+		}
+
+		[Fact]
+		public void TheScopeCountCreatesAndFreesTheLock()
+		{
+			void* pointer = Module1.ContextPointer;
+			int flag = Module1.ContextFlag;
+			Module1.ContextPointer = null;
+			Module1.ContextFlag = 0;
+			try
+			{
+				Assert.False(Module1.TryLockStoredValue());
+				Assert.False(Module1.TryUnlockStoredValue());
+				Module1.IncrementScopeCount();
+				Assert.True(Module1.TryLockStoredValue() && Module1.TryUnlockStoredValue());
+				Module1.DecrementScopeCount();
+				Assert.True(Module1.ContextPointer == null);
+			}
+			finally
+			{
+				Module1.ContextPointer = pointer;
+				Module1.ContextFlag = flag;
+			}
+		}
+
+		[Fact]
+		public void StartupQueriesAnswerFromTheModuleState()
+		{
+			Assert.False(Module1.IsNativeStartupPending());
+			Module1.eau = false;
+			Assert.True(Module1.IsNativeStartupPending());
+			Module1.eau = true;
+			Assert.False(Module1.__scrt_is_safe_for_managed_code());
+			Module1.__scrt_native_dllmain_reason = 2;
+			Assert.True(Module1.__scrt_is_safe_for_managed_code());
+			Module1.__scrt_native_dllmain_reason = 0;
+			int* record = stackalloc int[2];
+			record[0] = 0x12345678;
+			int* pointers = stackalloc int[2];
+			pointers[0] = (int)record;
+			Assert.Equal(0, Module1.HandleCppException((_EXCEPTION_POINTERS*)pointers));
+			int token = typeof(Module1).GetMethod("__current_exception", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).MetadataToken;
+			delegate*<void*> resolved = Module1.ResolveFunctionPointer((delegate*<void*>)token);
+			Assert.True(resolved() == Module1.__current_exception());
+		}
+	}
+}
