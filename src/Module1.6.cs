@@ -34,11 +34,11 @@ internal unsafe partial class Module1
 	internal static uint __scrt_native_dllmain_reason;
 	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 	internal static _Fac_node* ebn;
-	internal static delegate*<void>* ebo;
-	internal static delegate*<void>* ebs;
+	internal static void** ebo;
+	internal static void** ebs;
 	internal static uint ebp;
-	internal static delegate*<void>* __onexitbegin_app_domain;
-	internal static delegate*<void>* __onexitend_app_domain;
+	internal static void** __onexitbegin_app_domain;
+	internal static void** __onexitend_app_domain;
 	internal static uint __exit_list_size_app_domain;
 	internal static Progress PrimaryProgress;
 	internal static Progress SecondaryProgress;
@@ -183,8 +183,8 @@ internal unsafe partial class Module1
 	internal static int _atexit_m(delegate*<void> func)
 	{
 		fixed (uint* size = &ebp)
-		fixed (delegate*<void>** end = &ebs)
-		fixed (delegate*<void>** begin = &ebo)
+		fixed (void*** end = &ebs)
+		fixed (void*** begin = &ebo)
 		{
 			return _atexit_helper(func, size, end, begin);
 		}
@@ -206,12 +206,12 @@ internal unsafe partial class Module1
 	/// Runs an encoded exit list from its last entry to its first, frees it and zeroes its
 	/// pointers; the scope taken when the list was set up is left once.
 	/// </summary>
-	private static void RunExitList(ref delegate*<void>* begin, ref delegate*<void>* end)
+	private static void RunExitList(ref void** begin, ref void** end)
 	{
-		delegate*<void>* first = (delegate*<void>*)DecodePointer((void*)begin);
+		void** first = (void**)DecodePointer((void*)begin);
 		if (first != null)
 		{
-			delegate*<void>* last = (delegate*<void>*)DecodePointer((void*)end);
+			void** last = (void**)DecodePointer((void*)end);
 			try
 			{
 				while (--last >= first)

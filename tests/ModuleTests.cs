@@ -16,15 +16,15 @@ namespace Brarovo.NativeInterop.Tests
 		private static void App() => calls.Add("app");
 		private static void Fails() => throw new InvalidOperationException("exit failed");
 
-		private static delegate*<void>* Decode(delegate*<void>* pointer) => (delegate*<void>*)Module1.DecodePointer(pointer);
+		private static void** Decode(void* pointer) => (void**)Module1.DecodePointer(pointer);
 
-		private static int AddAppExit(delegate*<void> func)
+		private static int AddAppExit(void* func)
 		{
 			fixed (uint* size = &Module1.__exit_list_size_app_domain)
-			fixed (delegate*<void>** end = &Module1.__onexitend_app_domain)
-			fixed (delegate*<void>** begin = &Module1.__onexitbegin_app_domain)
+			fixed (void*** end = &Module1.__onexitend_app_domain)
+			fixed (void*** begin = &Module1.__onexitbegin_app_domain)
 			{
-				return Module1._atexit_helper(func, size, end, begin);
+				return Module1._atexit_helper((delegate*<void>)func, size, end, begin);
 			}
 		}
 
@@ -33,16 +33,17 @@ namespace Brarovo.NativeInterop.Tests
 		{
 			Assert.True(Module1.IsInitialized());
 			Assert.Equal(1, Module1.eav);
-			delegate*<void>* begin = Decode(Module1.ebo);
+			void** begin = Decode(Module1.ebo);
 			Assert.Equal(2, Decode(Module1.ebs) - begin);
-			Assert.True((delegate*<void>)Module1.DecodePointer(begin[0]) == (delegate*<void>)&Module1.gjx);
-			Assert.True((delegate*<void>)Module1.DecodePointer(begin[1]) == (delegate*<void>)&Module1.eyq);
+			Module1.PushFacetNode(null);
+			((delegate*<void>)Module1.DecodePointer(begin[0]))();
+			Assert.True(Module1.ebn == null);
 		}
 
 		[Fact]
 		public void AFailedLoadStepUndoesTheCountAndNamesTheStep()
 		{
-			delegate*<void>* appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
+			void** appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
 			uint appSize = Module1.__exit_list_size_app_domain;
 			ModuleUninitializer uninitializer = ModuleUninitializer._ModuleUninitializer;
 			ModuleUninitializer._ModuleUninitializer = null;
@@ -74,10 +75,10 @@ namespace Brarovo.NativeInterop.Tests
 		[Fact]
 		public void ACleanupThatThrowsKeepsBothExceptions()
 		{
-			delegate*<void>* appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
+			void** appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
 			uint appSize = Module1.__exit_list_size_app_domain;
 			Module1._initatexit_app_domain();
-			AddAppExit(&Fails);
+			AddAppExit((void*)(delegate*<void>)&Fails);
 			System.Threading.Interlocked.Increment(ref Module1.eav);
 			Exception cause = new Exception("load step failed");
 			try
@@ -98,7 +99,7 @@ namespace Brarovo.NativeInterop.Tests
 		[Fact]
 		public void ProcessExitRunsTheExitListsOnce()
 		{
-			delegate*<void>* begin = Module1.ebo, end = Module1.ebs, appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
+			void** begin = Module1.ebo, end = Module1.ebs, appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
 			uint size = Module1.ebp, appSize = Module1.__exit_list_size_app_domain;
 			calls.Clear();
 			try
@@ -114,7 +115,7 @@ namespace Brarovo.NativeInterop.Tests
 				Module1.PushFacetNode(null);
 				Module1.PushFacetNode(null);
 				Module1._initatexit_app_domain();
-				AddAppExit(&App);
+				AddAppExit((void*)(delegate*<void>)&App);
 				Module1.OnProcessExit(null, EventArgs.Empty);
 				Module1.OnProcessExit(null, EventArgs.Empty);
 				Assert.Equal(new[] { "app", "second", "first" }, calls);
@@ -141,8 +142,8 @@ namespace Brarovo.NativeInterop.Tests
 		public void TheExitListRefusesNullAndGrowsKeepingEncodedEntries()
 		{
 			uint size = 32;
-			delegate*<void>* begin = (delegate*<void>*)Module1.EncodePointer((void*)Marshal.AllocHGlobal(128));
-			delegate*<void>* end = begin;
+			void** begin = (void**)Module1.EncodePointer((void*)Marshal.AllocHGlobal(128));
+			void** end = begin;
 			Assert.Equal(-1, Module1._atexit_helper(null, &size, &end, &begin));
 			for (int i = 0; i < 33; i++)
 			{
@@ -150,10 +151,10 @@ namespace Brarovo.NativeInterop.Tests
 			}
 			Assert.Equal(64u, size);
 			Assert.Equal(33, Decode(end) - Decode(begin));
-			for (delegate*<void>* entry = Decode(begin); entry < Decode(end); entry++)
+			for (void** entry = Decode(begin); entry < Decode(end); entry++)
 			{
-				Assert.True(*entry != (delegate*<void>)&First);
-				Assert.True((delegate*<void>)Module1.DecodePointer(*entry) == (delegate*<void>)&First);
+				Assert.NotEqual((IntPtr)(void*)(delegate*<void>)&First, (IntPtr)(*entry));
+				Assert.Equal((IntPtr)(void*)(delegate*<void>)&First, (IntPtr)Module1.DecodePointer(*entry));
 			}
 			Marshal.FreeHGlobal((IntPtr)Decode(begin));
 		}

@@ -777,7 +777,7 @@ internal unsafe partial class Module1
 	/// and are decoded here, then encoded again after the append.
 	/// </summary>
 	[SecurityCritical]
-	internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
+	internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, void*** __ponexitend_e, void*** __ponexitbegin_e)
 	{
 		delegate*<void> registered = null;
 		if (func == null)
@@ -788,8 +788,8 @@ internal unsafe partial class Module1
 		{
 			try
 			{
-				delegate*<void>* begin = (delegate*<void>*)DecodePointer((void*)(*(int*)__ponexitbegin_e));
-				delegate*<void>* end = (delegate*<void>*)DecodePointer((void*)(*(int*)__ponexitend_e));
+				void** begin = (void**)DecodePointer((void*)(*(int*)__ponexitbegin_e));
+				void** end = (void**)DecodePointer((void*)(*(int*)__ponexitend_e));
 				int used = (int)((nint)end - (nint)begin);
 				// The list is full once the used entries (bytes divided by 4) reach the slot
 				// count: with 32 slots and 128 bytes used, 31 < 32, so the list grows.
@@ -811,8 +811,8 @@ internal unsafe partial class Module1
 							growth = 2048u;
 						}
 						nint reallocated = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(bytes + growth)));
-						end = (delegate*<void>*)(reallocated + used);
-						begin = (delegate*<void>*)reallocated;
+						end = (void**)(reallocated + used);
+						begin = (void**)reallocated;
 						uint size = *__pexit_list_size;
 						uint increment;
 						if (512u < size)
@@ -830,14 +830,14 @@ internal unsafe partial class Module1
 						// If that reallocation runs out of memory, a much smaller increase is
 						// tried.
 						nint reallocated = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr(*(int*)__pexit_list_size * 4 + 8));
-						end = (delegate*<void>*)(reallocated - (nint)begin + (nint)end);
-						begin = (delegate*<void>*)reallocated;
+						end = (void**)(reallocated - (nint)begin + (nint)end);
+						begin = (void**)reallocated;
 						*__pexit_list_size = *__pexit_list_size + 4;
 					}
 				}
-				*end = (delegate*<void>)EncodePointer((void*)func);
+				*end = EncodePointer((void*)func);
 				// Each entry takes 4 bytes, one 32-bit function pointer.
-				end = (delegate*<void>*)((nint)end + (nint)4);
+				end = (void**)((nint)end + (nint)4);
 				registered = func;
 				*(int*)__ponexitbegin_e = (int)EncodePointer((void*)begin);
 				*(int*)__ponexitend_e = (int)EncodePointer((void*)end);
@@ -870,7 +870,7 @@ internal unsafe partial class Module1
 		if (EnsureStoredValue())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			ebo = (delegate*<void>*)EncodePointer((void*)intPtr);
+			ebo = (void**)EncodePointer((void*)intPtr);
 			ebs = ebo;
 			ebp = 32u;
 			result = 1;
@@ -888,7 +888,7 @@ internal unsafe partial class Module1
 		if (EnsureStoredValue())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer((void*)intPtr);
+			__onexitbegin_app_domain = (void**)EncodePointer((void*)intPtr);
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32u;
 		}
