@@ -138,7 +138,7 @@ internal partial class Module1
 		if (_Newsize > ((uint)(*((int*)((nint)vector + 8)) - begin)) / 52)
 		{
 			ftj(vector, _Newsize);
-			*((int*)((nint)vector + 4)) = (int) fvn(_First, _Newsize, (Protocol.SupportedCommand*)(*((int*)vector)), (std.sy *) vector);
+			*((int*)((nint)vector + 4)) = (int) fvl(_First, _Newsize, (Protocol.SupportedCommand*)(*((int*)vector)), (std.sy *) vector);
 		}
 		else
 		{
@@ -161,7 +161,7 @@ internal partial class Module1
 						_First = (Protocol.SupportedCommand*)((nint)_First + 52);
 					} while (target != (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))));
 				}
-				*((int*)((nint)vector + 4)) = (int) fvn(_First, _Newsize - _Count, (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))), (std.sy *) vector);
+				*((int*)((nint)vector + 4)) = (int) fvl(_First, _Newsize - _Count, (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))), (std.sy *) vector);
 			}
 			else
 			{
@@ -454,7 +454,7 @@ internal partial class Module1
 
 	internal static unsafe void BuyStringStorage(std.fb *vector, uint _Newcapacity)
 	{
-		int storage = (int) epz((std.fz *) vector, _Newcapacity);
+		int storage = (int) Allocate((std.fz *) vector, _Newcapacity);
 		*((int*)vector) = storage;
 		*((int*)((nint)vector + 4)) = storage;
 		*((int*)((nint)vector + 8)) = (int)((int)_Newcapacity * 24 + (nint)storage);
@@ -552,7 +552,7 @@ internal partial class Module1
 				EraseSubtree(tree, _Al, *((std.yx**)((nint)_Rootnode + 8)));
 				std.yx *node = _Rootnode;
 				_Rootnode = *((std.yx**)((nint)_Rootnode));
-				fxy(_Al, node);
+				FreeBstrListNode(_Al, node);
 			} while (*((sbyte*)((nint)_Rootnode + 13)) == 0);
 		}
 	}
@@ -626,7 +626,7 @@ internal partial class Module1
 				EraseSubtree(tree, _Al, *((std.pf**)((nint)_Rootnode + 8)));
 				std.pf *node = _Rootnode;
 				_Rootnode = *((std.pf**)((nint)_Rootnode));
-				fyg(_Al, node);
+				FreeMapNode(_Al, node);
 			} while (*((sbyte*)((nint)_Rootnode + 13)) == 0);
 		}
 	}
@@ -738,7 +738,7 @@ internal partial class Module1
 		Protocol.ChequeSale* lessCheck;
 		Protocol.ChequeSale* previousKey;
 		Protocol.ChequeSale* middle = (Protocol.ChequeSale*)((((nint)_Last - (nint)_First) / 520 >> 1) * 520 + (nint)_First);
-		fzp(_First, middle, (Protocol.ChequeSale*)((nint)_Last - 520), _Pred);
+		GuessChequeSaleMedian(_First, middle, (Protocol.ChequeSale*)((nint)_Last - 520), _Pred);
 		partitionFirst = middle;
 		partitionLast = (Protocol.ChequeSale*)((nint)middle + 520);
 		if (_First < middle)
@@ -859,7 +859,7 @@ internal partial class Module1
 		Protocol.ChequeSale* lessCheck;
 		Protocol.ChequeSale* previousKey;
 		Protocol.ChequeSale* middle = (Protocol.ChequeSale*)((((nint)_Last - (nint)_First) / 520 >> 1) * 520 + (nint)_First);
-		fzt(_First, middle, (Protocol.ChequeSale*)((nint)_Last - 520), _Pred);
+		GuessChequeSaleMedian(_First, middle, (Protocol.ChequeSale*)((nint)_Last - 520), _Pred);
 		partitionFirst = middle;
 		partitionLast = (Protocol.ChequeSale*)((nint)middle + 520);
 		if (_First < middle)

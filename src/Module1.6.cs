@@ -208,9 +208,9 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static void RunExitList(ref void** begin, ref void** end)
 	{
-		void** first = (void**)DecodePointer((void*)begin);
-		if (first != null)
+		if (begin != null)
 		{
+			void** first = (void**)DecodePointer((void*)begin);
 			void** last = (void**)DecodePointer((void*)end);
 			try
 			{

@@ -434,7 +434,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)holder);
 		if (buffer != 0u)
 		{
-			egr(buffer);
+			egr((std.at*)buffer);
 		}
 	}
 
@@ -869,7 +869,7 @@ internal partial class Module1
 		uint pointer = (uint)(*(int*)holder);
 		if (pointer != 0u)
 		{
-			eup(pointer);
+			eup((std.om*)pointer);
 		}
 	}
 

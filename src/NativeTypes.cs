@@ -90,7 +90,7 @@ namespace std
 	internal struct acu { }
 	[StructLayout(LayoutKind.Sequential, Size = 24)]
 	internal struct at { }
-	[StructLayout(LayoutKind.Sequential)]
+	[StructLayout(LayoutKind.Sequential, Size = 4)]
 	internal struct du { }
 	[StructLayout(LayoutKind.Sequential)]
 	internal struct ed { }
