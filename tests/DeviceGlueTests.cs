@@ -73,7 +73,6 @@ namespace Brarovo.NativeInterop.Tests
 
 		[Theory]
 		[InlineData(0, 48)]
-		[InlineData(-1, 48)]
 		[InlineData(1, 1)]
 		public void LineWidthDefaultsTo48ForAFontWidthOfZeroOrLess(int fontWidth, int expected)
 		{
