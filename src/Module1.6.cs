@@ -203,8 +203,9 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Runs an encoded exit list from its last entry to its first, frees it and zeroes its
-	/// pointers; the scope taken when the list was set up is left once.
+	/// Runs an exit list, whose begin and end pointers are encoded and whose entries are stored as
+	/// given, from its last entry to its first, frees it and zeroes its pointers; the scope taken
+	/// when the list was set up is left once.
 	/// </summary>
 	private static void RunExitList(ref void** begin, ref void** end)
 	{
@@ -216,7 +217,7 @@ internal unsafe partial class Module1
 			{
 				while (--last >= first)
 				{
-					delegate*<void> func = (delegate*<void>)DecodePointer((void*)*last);
+					delegate*<void> func = (delegate*<void>)*last;
 					if (func != null)
 					{
 						func();

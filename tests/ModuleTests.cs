@@ -36,7 +36,7 @@ namespace Brarovo.NativeInterop.Tests
 			void** begin = Decode(Module1.ebo);
 			Assert.Equal(2, Decode(Module1.ebs) - begin);
 			Module1.PushFacetNode(null);
-			((delegate*<void>)Module1.DecodePointer(begin[0]))();
+			((delegate*<void>)begin[0])();
 			Assert.True(Module1.ebn == null);
 		}
 
@@ -139,7 +139,7 @@ namespace Brarovo.NativeInterop.Tests
 		}
 
 		[Fact]
-		public void TheExitListRefusesNullAndGrowsKeepingEncodedEntries()
+		public void TheExitListRefusesNullAndGrowsKeepingEntriesAsStored()
 		{
 			uint size = 32;
 			void** begin = (void**)Module1.EncodePointer((void*)Marshal.AllocHGlobal(128));
@@ -153,8 +153,7 @@ namespace Brarovo.NativeInterop.Tests
 			Assert.Equal(33, Decode(end) - Decode(begin));
 			for (void** entry = Decode(begin); entry < Decode(end); entry++)
 			{
-				Assert.NotEqual((IntPtr)(void*)(delegate*<void>)&First, (IntPtr)(*entry));
-				Assert.Equal((IntPtr)(void*)(delegate*<void>)&First, (IntPtr)Module1.DecodePointer(*entry));
+				Assert.Equal((IntPtr)(void*)(delegate*<void>)&First, (IntPtr)(*entry));
 			}
 			Marshal.FreeHGlobal((IntPtr)Decode(begin));
 		}

@@ -835,7 +835,7 @@ internal unsafe partial class Module1
 						*__pexit_list_size = *__pexit_list_size + 4;
 					}
 				}
-				*end = EncodePointer((void*)func);
+				*end = (void*)func;
 				// Each entry takes 4 bytes, one 32-bit function pointer.
 				end = (void**)((nint)end + (nint)4);
 				registered = func;
