@@ -828,8 +828,8 @@ internal unsafe partial class Module1
 					catch (OutOfMemoryException)
 					{
 						// If that reallocation runs out of memory, a much smaller increase is
-						// tried.
-						nint reallocated = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr(*(int*)__pexit_list_size * 4 + 8));
+						// tried: four more slots, 16 bytes.
+						nint reallocated = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr(*(int*)__pexit_list_size * 4 + 16));
 						end = (void**)(reallocated - (nint)begin + (nint)end);
 						begin = (void**)reallocated;
 						*__pexit_list_size = *__pexit_list_size + 4;
