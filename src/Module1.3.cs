@@ -28,8 +28,8 @@ internal partial class Module1
 		int begin = *((int*)vector);
 		if (_Newsize > ((uint)(*((int*)((nint)vector + 8)) - begin)) / 104)
 		{
-			fti(vector, _Newsize);
-			*((int*)((nint)vector + 4)) = (int) fvj(_First, _Newsize, (Protocol.CashRegisterVatData*)(*((int*)vector)), (std.sx *) vector);
+			ClearAndReserveVatData(vector, _Newsize);
+			*((int*)((nint)vector + 4)) = (int) UninitializedCopyVatData(_First, _Newsize, (Protocol.CashRegisterVatData*)(*((int*)vector)), (std.sx *) vector);
 		}
 		else
 		{
@@ -52,7 +52,7 @@ internal partial class Module1
 						_First = (Protocol.CashRegisterVatData*)((nint)_First + 104);
 					} while (target != (Protocol.CashRegisterVatData*)(*((int*)((nint)vector + 4))));
 				}
-				*((int*)((nint)vector + 4)) = (int) fvj(_First, _Newsize - _Count, (Protocol.CashRegisterVatData*)(*((int*)((nint)vector + 4))), (std.sx *) vector);
+				*((int*)((nint)vector + 4)) = (int) UninitializedCopyVatData(_First, _Newsize - _Count, (Protocol.CashRegisterVatData*)(*((int*)((nint)vector + 4))), (std.sx *) vector);
 			}
 			else
 			{
@@ -74,7 +74,7 @@ internal partial class Module1
 				current = newLast;
 				while (current != oldLast)
 				{
-					fkp(current, 0);
+					DestroyVatData(current, 0);
 					current = (Protocol.CashRegisterVatData*)((nint)current + 104);
 				}
 				*((int*)((nint)vector + 4)) = *((int *) &newLast);
@@ -87,8 +87,8 @@ internal partial class Module1
 		int begin = *((int*)vector);
 		if (_Newsize > ((uint)(*((int*)((nint)vector + 8)) - begin)) / 52)
 		{
-			ftj(vector, _Newsize);
-			*((int*)((nint)vector + 4)) = (int) fvl(_First, _Newsize, (Protocol.SupportedCommand*)(*((int*)vector)), (std.sy *) vector);
+			ClearAndReserveSupportedCommands(vector, _Newsize);
+			*((int*)((nint)vector + 4)) = (int) UninitializedCopySupportedCommands(_First, _Newsize, (Protocol.SupportedCommand*)(*((int*)vector)), (std.sy *) vector);
 		}
 		else
 		{
@@ -105,13 +105,13 @@ internal partial class Module1
 				{
 					do
 					{
-						efw((std.at*)((nint)target + 4), (std.at*)((nint)_First + 4));
-						efw((std.at*)((nint)target + 28), (std.at*)((nint)_First + 28));
+						AssignString((std.at*)((nint)target + 4), (std.at*)((nint)_First + 4));
+						AssignString((std.at*)((nint)target + 28), (std.at*)((nint)_First + 28));
 						target = (Protocol.SupportedCommand*)((nint)target + 52);
 						_First = (Protocol.SupportedCommand*)((nint)_First + 52);
 					} while (target != (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))));
 				}
-				*((int*)((nint)vector + 4)) = (int) fvl(_First, _Newsize - _Count, (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))), (std.sy *) vector);
+				*((int*)((nint)vector + 4)) = (int) UninitializedCopySupportedCommands(_First, _Newsize - _Count, (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))), (std.sy *) vector);
 			}
 			else
 			{
@@ -123,7 +123,7 @@ internal partial class Module1
 				{
 					do
 					{
-						fwc(current, 0);
+						DestroySupportedCommand(current, 0);
 						current = (Protocol.SupportedCommand*)((nint)current + 52);
 					} while (current != oldLast);
 				}
@@ -137,8 +137,8 @@ internal partial class Module1
 		int begin = *((int*)vector);
 		if (_Newsize > ((uint)(*((int*)((nint)vector + 8)) - begin)) / 52)
 		{
-			ftj(vector, _Newsize);
-			*((int*)((nint)vector + 4)) = (int) fvl(_First, _Newsize, (Protocol.SupportedCommand*)(*((int*)vector)), (std.sy *) vector);
+			ClearAndReserveSupportedCommands(vector, _Newsize);
+			*((int*)((nint)vector + 4)) = (int) UninitializedCopySupportedCommands(_First, _Newsize, (Protocol.SupportedCommand*)(*((int*)vector)), (std.sy *) vector);
 		}
 		else
 		{
@@ -155,13 +155,13 @@ internal partial class Module1
 				{
 					do
 					{
-						efw((std.at*)((nint)target + 4), (std.at*)((nint)_First + 4));
-						efw((std.at*)((nint)target + 28), (std.at*)((nint)_First + 28));
+						AssignString((std.at*)((nint)target + 4), (std.at*)((nint)_First + 4));
+						AssignString((std.at*)((nint)target + 28), (std.at*)((nint)_First + 28));
 						target = (Protocol.SupportedCommand*)((nint)target + 52);
 						_First = (Protocol.SupportedCommand*)((nint)_First + 52);
 					} while (target != (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))));
 				}
-				*((int*)((nint)vector + 4)) = (int) fvl(_First, _Newsize - _Count, (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))), (std.sy *) vector);
+				*((int*)((nint)vector + 4)) = (int) UninitializedCopySupportedCommands(_First, _Newsize - _Count, (Protocol.SupportedCommand*)(*((int*)((nint)vector + 4))), (std.sy *) vector);
 			}
 			else
 			{
@@ -173,7 +173,7 @@ internal partial class Module1
 				{
 					do
 					{
-						fwc(current, 0);
+						DestroySupportedCommand(current, 0);
 						current = (Protocol.SupportedCommand*)((nint)current + 52);
 					} while (current != oldLast);
 				}
@@ -187,8 +187,8 @@ internal partial class Module1
 		int begin = *((int*)vector);
 		if (_Newsize > ((uint)(*((int*)((nint)vector + 8)) - begin)) / 72)
 		{
-			ftk(vector, _Newsize);
-			*((int*)((nint)vector + 4)) = (int) fvp(_First, _Newsize, (Protocol.FiscalRegisterTaxItem*)(*((int*)vector)), (std.sz *) vector);
+			ClearAndReserveTaxItems(vector, _Newsize);
+			*((int*)((nint)vector + 4)) = (int) UninitializedCopyTaxItems(_First, _Newsize, (Protocol.FiscalRegisterTaxItem*)(*((int*)vector)), (std.sz *) vector);
 		}
 		else
 		{
@@ -211,7 +211,7 @@ internal partial class Module1
 						_First = (Protocol.FiscalRegisterTaxItem*)((nint)_First + 72);
 					} while (target != (Protocol.FiscalRegisterTaxItem*)(*((int*)((nint)vector + 4))));
 				}
-				*((int*)((nint)vector + 4)) = (int) fvp(_First, _Newsize - _Count, (Protocol.FiscalRegisterTaxItem*)(*((int*)((nint)vector + 4))), (std.sz *) vector);
+				*((int*)((nint)vector + 4)) = (int) UninitializedCopyTaxItems(_First, _Newsize - _Count, (Protocol.FiscalRegisterTaxItem*)(*((int*)((nint)vector + 4))), (std.sz *) vector);
 			}
 			else
 			{
@@ -233,7 +233,7 @@ internal partial class Module1
 				current = newLast;
 				while (current != oldLast)
 				{
-					fkq(current, 0);
+					DestroyTaxItem(current, 0);
 					current = (Protocol.FiscalRegisterTaxItem*)((nint)current + 72);
 				}
 				*((int*)((nint)vector + 4)) = *((int *) &newLast);
@@ -246,12 +246,12 @@ internal partial class Module1
 		uint last = *((uint *) ((nint)vector + 4));
 		if ((int)last != *((int*)((nint)vector + 8)))
 		{
-			fyx((Protocol.FiscalRegisterPaymentTypeInfo*)(*((int*)((nint)vector + 4))), _Obj);
+			CopyPaymentTypeInfo((Protocol.FiscalRegisterPaymentTypeInfo*)(*((int*)((nint)vector + 4))), _Obj);
 			int appended = *((int*)((nint)vector + 4));
 			*((int*)((nint)vector + 4)) = appended + 56;
 			return (Protocol.FiscalRegisterPaymentTypeInfo*) appended;
 		}
-		return fvq(vector, (Protocol.FiscalRegisterPaymentTypeInfo*) last, _Obj);
+		return EmplacePaymentTypeReallocate(vector, (Protocol.FiscalRegisterPaymentTypeInfo*) last, _Obj);
 	}
 
 	internal static unsafe void DestroyPaymentTypeInfos(Protocol.FiscalRegisterPaymentTypeInfo* _First, Protocol.FiscalRegisterPaymentTypeInfo* _Last, std.ta *_Al)
@@ -260,7 +260,7 @@ internal partial class Module1
 		{
 			do
 			{
-				fwd(_First, 0);
+				DestroyPaymentTypeInfo(_First, 0);
 				_First = (Protocol.FiscalRegisterPaymentTypeInfo*)((nint)_First + 56);
 			} while (_First != _Last);
 		}
@@ -300,9 +300,9 @@ internal partial class Module1
 
 	internal static unsafe Protocol.FiscalRegisterTaxItem* CopyTaxItem(Protocol.FiscalRegisterTaxItem* target, Protocol.FiscalRegisterTaxItem* source)
 	{
-		efw((std.at*)((nint)target + 8), (std.at*)((nint)source + 8));
+		AssignString((std.at*)((nint)target + 8), (std.at*)((nint)source + 8));
 		*((double*)((nint)target + 32)) = *((double*)((nint)source + 32));
-		efw((std.at*)((nint)target + 40), (std.at*)((nint)source + 40));
+		AssignString((std.at*)((nint)target + 40), (std.at*)((nint)source + 40));
 		*((byte*)((nint)target + 64)) = *((byte*)((nint)source + 64));
 		*((byte*)((nint)target + 65)) = *((byte*)((nint)source + 65));
 		return target;
@@ -313,7 +313,7 @@ internal partial class Module1
 		uint owned = *((uint *) ((nint)holder + 4));
 		if (owned != 0)
 		{
-			fsi(owned, *((int*)holder));
+			Deallocate(owned, *((int*)holder));
 		}
 	}
 
@@ -322,7 +322,7 @@ internal partial class Module1
 		SparkDriverSettings* settings = (SparkDriverSettings*)(*((int*)((nint)holder + 12)));
 		if (settings != null)
 		{
-			fuc(settings);
+			DestroySparkDriverSettings(settings);
 			delete(settings, 168);
 		}
 	}
@@ -332,7 +332,7 @@ internal partial class Module1
 		SparkDriverSettings* settings = (SparkDriverSettings*)(*((int*)holder));
 		if (settings != null)
 		{
-			fuc(settings);
+			DestroySparkDriverSettings(settings);
 			delete(settings, 168);
 		}
 	}
@@ -342,10 +342,10 @@ internal partial class Module1
 		uint size;
 		if (_Count > 178956970)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 24;
-		return (std.yv *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (std.yv *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
 	internal static unsafe std.yx* AllocateNodes(std.zg *allocator, uint _Count)
@@ -353,10 +353,10 @@ internal partial class Module1
 		uint size;
 		if (_Count > 178956970)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 24;
-		return (std.yx *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (std.yx *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
 	internal static unsafe std.yz* AllocateNodes(std.zh *allocator, uint _Count)
@@ -364,10 +364,10 @@ internal partial class Module1
 		uint size;
 		if (_Count > 97612893)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 44;
-		return (std.yz *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (std.yz *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
 	internal static unsafe std.wm* AllocateNodes(std.zi *allocator, uint _Count)
@@ -375,10 +375,10 @@ internal partial class Module1
 		uint size;
 		if (_Count > 97612893)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 44;
-		return (std.wm *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (std.wm *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
 	internal static unsafe std.pf* AllocateNodes(std.po *allocator, uint _Count)
@@ -386,10 +386,10 @@ internal partial class Module1
 		uint size;
 		if (_Count > 89478485)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 48;
-		return (std.pf *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (std.pf *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
 	internal static unsafe void DestroyNodeHolder(std.qd *holder)
@@ -446,7 +446,7 @@ internal partial class Module1
 
 	internal static unsafe void BuyVatDataStorage(std.sp *vector, uint _Newcapacity)
 	{
-		int storage = (int) fln((std.sx *) vector, _Newcapacity);
+		int storage = (int) AllocateVatData((std.sx *) vector, _Newcapacity);
 		*((int*)vector) = storage;
 		*((int*)((nint)vector + 4)) = storage;
 		*((int*)((nint)vector + 8)) = (int)((int)_Newcapacity * 104 + (nint)storage);
@@ -487,7 +487,7 @@ internal partial class Module1
 
 	internal static unsafe void BuyTaxItemStorage(std.su *vector, uint _Newcapacity)
 	{
-		int storage = (int) flo((std.sz *) vector, _Newcapacity);
+		int storage = (int) AllocateTaxItems((std.sz *) vector, _Newcapacity);
 		*((int*)vector) = storage;
 		*((int*)((nint)vector + 4)) = storage;
 		*((int*)((nint)vector + 8)) = (int)((int)_Newcapacity * 72 + (nint)storage);
@@ -566,7 +566,7 @@ internal partial class Module1
 				EraseSubtree(tree, _Al, *((std.yz**)((nint)_Rootnode + 8)));
 				std.yz *node = _Rootnode;
 				_Rootnode = *((std.yz**)((nint)_Rootnode));
-				fya(_Al, node);
+				FreeKeyedNode(_Al, node);
 			} while (*((sbyte*)((nint)_Rootnode + 13)) == 0);
 		}
 	}
@@ -580,7 +580,7 @@ internal partial class Module1
 				EraseSubtree(tree, _Al, *((std.wm**)((nint)_Rootnode + 8)));
 				std.wm *node = _Rootnode;
 				_Rootnode = *((std.wm**)((nint)_Rootnode));
-				fyb(_Al, node);
+				FreeKeyedNode(_Al, node);
 			} while (*((sbyte*)((nint)_Rootnode + 13)) == 0);
 		}
 	}
@@ -592,8 +592,8 @@ internal partial class Module1
 			Protocol.SupportedCommand* sourceField = (Protocol.SupportedCommand*)((nint)_First + 28);
 			do
 			{
-				efw((std.at*)((nint)_Dest + 4), (std.at*)((nint)sourceField - 24));
-				efw((std.at*)((nint)_Dest + 28), (std.at*)sourceField);
+				AssignString((std.at*)((nint)_Dest + 4), (std.at*)((nint)sourceField - 24));
+				AssignString((std.at*)((nint)_Dest + 28), (std.at*)sourceField);
 				_Dest = (Protocol.SupportedCommand*)((nint)_Dest + 52);
 				sourceField = (Protocol.SupportedCommand*)((nint)sourceField + 52);
 			} while ((_Count = _Count - 1) != 0);
@@ -608,8 +608,8 @@ internal partial class Module1
 			Protocol.SupportedCommand* sourceField = (Protocol.SupportedCommand*)((nint)_First + 28);
 			do
 			{
-				efw((std.at*)((nint)_Dest + 4), (std.at*)((nint)sourceField - 24));
-				efw((std.at*)((nint)_Dest + 28), (std.at*)sourceField);
+				AssignString((std.at*)((nint)_Dest + 4), (std.at*)((nint)sourceField - 24));
+				AssignString((std.at*)((nint)_Dest + 28), (std.at*)sourceField);
 				_Dest = (Protocol.SupportedCommand*)((nint)_Dest + 52);
 				sourceField = (Protocol.SupportedCommand*)((nint)sourceField + 52);
 			} while ((_Count = _Count - 1) != 0);
@@ -645,7 +645,7 @@ internal partial class Module1
 		{
 			do
 			{
-				fwc(current, 0);
+				DestroySupportedCommand(current, 0);
 				current = (Protocol.SupportedCommand*)((nint)current + 52);
 			} while (current != last);
 		}
@@ -656,10 +656,10 @@ internal partial class Module1
 		uint size;
 		if (_Count > 82595524)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 52;
-		return (Protocol.SupportedCommand *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (Protocol.SupportedCommand *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
 	internal static unsafe uint CalculatePaymentTypeGrowth(std.sv *vector, uint _Newsize)
@@ -744,7 +744,7 @@ internal partial class Module1
 		if (_First < middle)
 		{
 			previousKey = (Protocol.ChequeSale*)((nint)middle - 464);
-			while (!(emu((std.at*)((nint)previousKey + 520), (std.at*)previousKey) > 0) && !(emu((std.at*)previousKey, (std.at*)((nint)previousKey + 520)) > 0))
+			while (!(CompareStrings((std.at*)((nint)previousKey + 520), (std.at*)previousKey) > 0) && !(CompareStrings((std.at*)previousKey, (std.at*)((nint)previousKey + 520)) > 0))
 			{
 				partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst - 520);
 				previousKey = (Protocol.ChequeSale*)((nint)previousKey - 520);
@@ -757,7 +757,7 @@ internal partial class Module1
 		if (partitionLast < _Last)
 		{
 			Protocol.ChequeSale* nextKey = (Protocol.ChequeSale*)((nint)partitionLast + 56);
-			while (!(emu((std.at*)((nint)partitionFirst + 56), (std.at*)nextKey) > 0) && !(emu((std.at*)nextKey, (std.at*)((nint)partitionFirst + 56)) > 0))
+			while (!(CompareStrings((std.at*)((nint)partitionFirst + 56), (std.at*)nextKey) > 0) && !(CompareStrings((std.at*)nextKey, (std.at*)((nint)partitionFirst + 56)) > 0))
 			{
 				partitionLast = (Protocol.ChequeSale*)((nint)partitionLast + 520);
 				nextKey = (Protocol.ChequeSale*)((nint)nextKey + 520);
@@ -773,15 +773,15 @@ internal partial class Module1
 		{
 			while (greaterFirst < _Last)
 			{
-				if (!(emu((std.at*)((nint)greaterFirst + 56), (std.at*)((nint)partitionFirst + 56)) > 0))
+				if (!(CompareStrings((std.at*)((nint)greaterFirst + 56), (std.at*)((nint)partitionFirst + 56)) > 0))
 				{
-					if (emu((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)greaterFirst + 56)) > 0)
+					if (CompareStrings((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)greaterFirst + 56)) > 0)
 					{
 						break;
 					}
 					if (partitionLast != greaterFirst)
 					{
-						fzq(partitionLast, greaterFirst);
+						SwapChequeSales(partitionLast, greaterFirst);
 						partitionLast = (Protocol.ChequeSale*)((nint)partitionLast + 520);
 					}
 					else
@@ -796,16 +796,16 @@ internal partial class Module1
 				lessCheck = (Protocol.ChequeSale*)((nint)lessLast - 520);
 				do
 				{
-					if (!(emu((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)lessCheck + 56)) > 0))
+					if (!(CompareStrings((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)lessCheck + 56)) > 0))
 					{
-						if (emu((std.at*)((nint)lessCheck + 56), (std.at*)((nint)partitionFirst + 56)) > 0)
+						if (CompareStrings((std.at*)((nint)lessCheck + 56), (std.at*)((nint)partitionFirst + 56)) > 0)
 						{
 							break;
 						}
 						partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst - 520);
 						if (partitionFirst != lessCheck)
 						{
-							fzq(partitionFirst, lessCheck);
+							SwapChequeSales(partitionFirst, lessCheck);
 						}
 					}
 					lessLast = (Protocol.ChequeSale*)((nint)lessLast - 520);
@@ -820,10 +820,10 @@ internal partial class Module1
 				}
 				if (partitionLast != greaterFirst)
 				{
-					fzq(partitionFirst, partitionLast);
+					SwapChequeSales(partitionFirst, partitionLast);
 				}
 				partitionLast = (Protocol.ChequeSale*)((nint)partitionLast + 520);
-				fzq(partitionFirst, greaterFirst);
+				SwapChequeSales(partitionFirst, greaterFirst);
 				partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst + 520);
 				greaterFirst = (Protocol.ChequeSale*)((nint)greaterFirst + 520);
 			}
@@ -833,15 +833,15 @@ internal partial class Module1
 				partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst - 520);
 				if (lessLast != partitionFirst)
 				{
-					fzq(lessLast, partitionFirst);
+					SwapChequeSales(lessLast, partitionFirst);
 				}
 				partitionLast = (Protocol.ChequeSale*)((nint)partitionLast - 520);
-				fzq(partitionFirst, partitionLast);
+				SwapChequeSales(partitionFirst, partitionLast);
 			}
 			else
 			{
 				lessLast = (Protocol.ChequeSale*)((nint)lessLast - 520);
-				fzq(greaterFirst, lessLast);
+				SwapChequeSales(greaterFirst, lessLast);
 				greaterFirst = (Protocol.ChequeSale*)((nint)greaterFirst + 520);
 			}
 		}
@@ -865,7 +865,7 @@ internal partial class Module1
 		if (_First < middle)
 		{
 			previousKey = (Protocol.ChequeSale*)((nint)middle - 464);
-			while (!(emu((std.at*)((nint)previousKey + 520), (std.at*)previousKey) > 0) && !(emu((std.at*)previousKey, (std.at*)((nint)previousKey + 520)) > 0))
+			while (!(CompareStrings((std.at*)((nint)previousKey + 520), (std.at*)previousKey) > 0) && !(CompareStrings((std.at*)previousKey, (std.at*)((nint)previousKey + 520)) > 0))
 			{
 				partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst - 520);
 				previousKey = (Protocol.ChequeSale*)((nint)previousKey - 520);
@@ -878,7 +878,7 @@ internal partial class Module1
 		if (partitionLast < _Last)
 		{
 			Protocol.ChequeSale* nextKey = (Protocol.ChequeSale*)((nint)partitionLast + 56);
-			while (!(emu((std.at*)((nint)partitionFirst + 56), (std.at*)nextKey) > 0) && !(emu((std.at*)nextKey, (std.at*)((nint)partitionFirst + 56)) > 0))
+			while (!(CompareStrings((std.at*)((nint)partitionFirst + 56), (std.at*)nextKey) > 0) && !(CompareStrings((std.at*)nextKey, (std.at*)((nint)partitionFirst + 56)) > 0))
 			{
 				partitionLast = (Protocol.ChequeSale*)((nint)partitionLast + 520);
 				nextKey = (Protocol.ChequeSale*)((nint)nextKey + 520);
@@ -894,15 +894,15 @@ internal partial class Module1
 		{
 			while (greaterFirst < _Last)
 			{
-				if (!(emu((std.at*)((nint)greaterFirst + 56), (std.at*)((nint)partitionFirst + 56)) > 0))
+				if (!(CompareStrings((std.at*)((nint)greaterFirst + 56), (std.at*)((nint)partitionFirst + 56)) > 0))
 				{
-					if (emu((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)greaterFirst + 56)) > 0)
+					if (CompareStrings((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)greaterFirst + 56)) > 0)
 					{
 						break;
 					}
 					if (partitionLast != greaterFirst)
 					{
-						fzq(partitionLast, greaterFirst);
+						SwapChequeSales(partitionLast, greaterFirst);
 						partitionLast = (Protocol.ChequeSale*)((nint)partitionLast + 520);
 					}
 					else
@@ -917,16 +917,16 @@ internal partial class Module1
 				lessCheck = (Protocol.ChequeSale*)((nint)lessLast - 520);
 				do
 				{
-					if (!(emu((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)lessCheck + 56)) > 0))
+					if (!(CompareStrings((std.at*)((nint)partitionFirst + 56), (std.at*)((nint)lessCheck + 56)) > 0))
 					{
-						if (emu((std.at*)((nint)lessCheck + 56), (std.at*)((nint)partitionFirst + 56)) > 0)
+						if (CompareStrings((std.at*)((nint)lessCheck + 56), (std.at*)((nint)partitionFirst + 56)) > 0)
 						{
 							break;
 						}
 						partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst - 520);
 						if (partitionFirst != lessCheck)
 						{
-							fzq(partitionFirst, lessCheck);
+							SwapChequeSales(partitionFirst, lessCheck);
 						}
 					}
 					lessLast = (Protocol.ChequeSale*)((nint)lessLast - 520);
@@ -941,10 +941,10 @@ internal partial class Module1
 				}
 				if (partitionLast != greaterFirst)
 				{
-					fzq(partitionFirst, partitionLast);
+					SwapChequeSales(partitionFirst, partitionLast);
 				}
 				partitionLast = (Protocol.ChequeSale*)((nint)partitionLast + 520);
-				fzq(partitionFirst, greaterFirst);
+				SwapChequeSales(partitionFirst, greaterFirst);
 				partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst + 520);
 				greaterFirst = (Protocol.ChequeSale*)((nint)greaterFirst + 520);
 			}
@@ -954,15 +954,15 @@ internal partial class Module1
 				partitionFirst = (Protocol.ChequeSale*)((nint)partitionFirst - 520);
 				if (lessLast != partitionFirst)
 				{
-					fzq(lessLast, partitionFirst);
+					SwapChequeSales(lessLast, partitionFirst);
 				}
 				partitionLast = (Protocol.ChequeSale*)((nint)partitionLast - 520);
-				fzq(partitionFirst, partitionLast);
+				SwapChequeSales(partitionFirst, partitionLast);
 			}
 			else
 			{
 				lessLast = (Protocol.ChequeSale*)((nint)lessLast - 520);
-				fzq(greaterFirst, lessLast);
+				SwapChequeSales(greaterFirst, lessLast);
 				greaterFirst = (Protocol.ChequeSale*)((nint)greaterFirst + 520);
 			}
 		}

@@ -19,7 +19,7 @@ internal partial class Module1
 		_Pstart = (uint)*_Pbstr;
 		if (_Pstart != 0u)
 		{
-			ffq(_Pstart);
+			SysFreeString(_Pstart);
 			*_Pbstr = 0;
 		}
 		delete((void*)_Ptr, 24u);
@@ -27,7 +27,7 @@ internal partial class Module1
 
 	internal static unsafe void FreeMapNode(std.po* _Al, std.pf* _Ptr)
 	{
-		fwe((std.ow*)((nint)_Ptr + 16), 0u);
+		DestroyMapValue((std.ow*)((nint)_Ptr + 16), 0u);
 		delete((void*)_Ptr, 48u);
 	}
 
@@ -39,22 +39,22 @@ internal partial class Module1
 		_Other = (std.at*)((nint)_Right + 8);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		_Left = (std.at*)((nint)_this + 32);
 		_Other = (std.at*)((nint)_Right + 32);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		_Left = (std.at*)((nint)_this + 56);
 		_Other = (std.at*)((nint)_Right + 56);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		*(double*)((nint)_this + 80) = *(double*)((nint)_Right + 80);
 		*(double*)((nint)_this + 88) = *(double*)((nint)_Right + 88);
@@ -64,8 +64,8 @@ internal partial class Module1
 		_Other = (std.at*)((nint)_Right + 104);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		*(double*)((nint)_this + 128) = *(double*)((nint)_Right + 128);
 		*(double*)((nint)_this + 136) = *(double*)((nint)_Right + 136);
@@ -77,45 +77,45 @@ internal partial class Module1
 		_Other = (std.at*)((nint)_Right + 176);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		_Left = (std.at*)((nint)_this + 200);
 		_Other = (std.at*)((nint)_Right + 200);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		*(byte*)((nint)_this + 224) = *(byte*)((nint)_Right + 224);
 		_Left = (std.at*)((nint)_this + 228);
 		_Other = (std.at*)((nint)_Right + 228);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		_Left = (std.at*)((nint)_this + 252);
 		_Other = (std.at*)((nint)_Right + 252);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		_Left = (std.at*)((nint)_this + 276);
 		_Other = (std.at*)((nint)_Right + 276);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		AssignContractor((Protocol.Contractor*)((nint)_this + 300), (Protocol.Contractor*)((nint)_Right + 300));
 		_Left = (std.at*)((nint)_this + 380);
 		_Other = (std.at*)((nint)_Right + 380);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		AssignFfd12ChequeSaleData((Protocol.Ffd12ChequeSaleData*)((nint)_this + 404), (Protocol.Ffd12ChequeSaleData*)((nint)_Right + 404));
 		*(int*)((nint)_this + 456) = *(int*)((nint)_Right + 456);
@@ -133,22 +133,22 @@ internal partial class Module1
 		_Other = (std.at*)((nint)_Right + 4);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		_Left = (std.at*)((nint)_this + 28);
 		_Other = (std.at*)((nint)_Right + 28);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		_Left = (std.at*)((nint)_this + 52);
 		_Other = (std.at*)((nint)_Right + 52);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		*(int*)((nint)_this + 76) = *(int*)((nint)_Right + 76);
 		return _this;
@@ -160,8 +160,8 @@ internal partial class Module1
 		std.at* _Other = (std.at*)((nint)_Right + 4);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		*(int*)((nint)_this + 28) = *(int*)((nint)_Right + 28);
 		*(byte*)((nint)_this + 32) = *(byte*)((nint)_Right + 32);
@@ -178,8 +178,8 @@ internal partial class Module1
 		std.at* _Other = (std.at*)((nint)_Right + 16);
 		if (_Left != _Other)
 		{
-			egr(_Left);
-			egv(_Left, _Other);
+			TidyString(_Left);
+			MoveString(_Left, _Other);
 		}
 		return _this;
 	}
@@ -191,7 +191,7 @@ internal partial class Module1
 		_Last = *(Protocol.FiscalRegisterPaymentTypeInfo**)((nint)_this + 4);
 		for (_First = *(Protocol.FiscalRegisterPaymentTypeInfo**)_this; _First != _Last; _First = (Protocol.FiscalRegisterPaymentTypeInfo*)((nint)_First + 56))
 		{
-			fwd(_First, 0u);
+			DestroyPaymentTypeInfo(_First, 0u);
 		}
 	}
 
@@ -201,7 +201,7 @@ internal partial class Module1
 		_Ptr = *(Wrappers.ne.nf**)_this;
 		if (_Ptr != null)
 		{
-			fzm(_Ptr);
+			DestroyData(_Ptr);
 			delete((void*)_Ptr, 48u);
 		}
 	}
@@ -212,7 +212,7 @@ internal partial class Module1
 		{
 			return _this;
 		}
-		ezr(_this);
+		TidyFiscalTagVector(_this);
 		*(int*)_this = *(int*)_Right;
 		*(int*)((nint)_this + 4) = *(int*)((nint)_Right + 4);
 		*(int*)((nint)_this + 8) = *(int*)((nint)_Right + 8);
@@ -245,7 +245,7 @@ internal partial class Module1
 		{
 			return _this;
 		}
-		egh(_this);
+		TidyStringVector(_this);
 		*(int*)_this = *(int*)_Right;
 		*(int*)((nint)_this + 4) = *(int*)((nint)_Right + 4);
 		*(int*)((nint)_this + 8) = *(int*)((nint)_Right + 8);
@@ -278,10 +278,10 @@ internal partial class Module1
 		uint _Bytes;
 		if (_Count > 76695844u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		_Bytes = _Count * 56u;
-		_Ptr = _Bytes >= 4096u ? emh(_Bytes) : (_Bytes != 0u ? @new(_Bytes) : null);
+		_Ptr = _Bytes >= 4096u ? AllocateLargeBlock(_Bytes) : (_Bytes != 0u ? @new(_Bytes) : null);
 		return (Protocol.FiscalRegisterPaymentTypeInfo*)_Ptr;
 	}
 
@@ -302,7 +302,7 @@ internal partial class Module1
 		{
 			_Idx = _Idx * 2 + 2;
 			_Ptr = (Protocol.ChequeSale*)((nint)_First + _Idx * 520);
-			if (emu((std.at*)((nint)_Ptr - 464), (std.at*)((nint)_Ptr + 56)) > 0)
+			if (CompareStrings((std.at*)((nint)_Ptr - 464), (std.at*)((nint)_Ptr + 56)) > 0)
 			{
 				_Idx = _Idx - 1;
 			}
@@ -354,7 +354,7 @@ internal partial class Module1
 		{
 			_Idx = _Idx * 2 + 2;
 			_Ptr = (Protocol.ChequeSale*)((nint)_First + _Idx * 520);
-			if (emu((std.at*)((nint)_Ptr - 464), (std.at*)((nint)_Ptr + 56)) > 0)
+			if (CompareStrings((std.at*)((nint)_Ptr - 464), (std.at*)((nint)_Ptr + 56)) > 0)
 			{
 				_Idx = _Idx - 1;
 			}
@@ -419,7 +419,7 @@ internal partial class Module1
 		for (_Idx = _Hole - 1 >> 1; _Top < _Hole; _Idx = _Idx - 1 >> 1)
 		{
 			_Ptr = (Protocol.ChequeSale*)((nint)_First + _Idx * 520);
-			if (emu(_ValKey, (std.at*)((nint)_Ptr + 56)) <= 0)
+			if (CompareStrings(_ValKey, (std.at*)((nint)_Ptr + 56)) <= 0)
 			{
 				break;
 			}
@@ -432,16 +432,16 @@ internal partial class Module1
 	internal static unsafe void MedianOfThreeChequeSales(Protocol.ChequeSale* _First, Protocol.ChequeSale* _Mid, Protocol.ChequeSale* _Last, o.__l43.xt _Pred)
 	{
 		std.at* _FirstKey = (std.at*)((nint)_First + 56);
-		if (emu(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
+		if (CompareStrings(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
 		{
-			fzq(_Mid, _First);
+			SwapChequeSales(_Mid, _First);
 		}
-		if (emu((std.at*)((nint)_Mid + 56), (std.at*)((nint)_Last + 56)) > 0)
+		if (CompareStrings((std.at*)((nint)_Mid + 56), (std.at*)((nint)_Last + 56)) > 0)
 		{
-			fzq(_Last, _Mid);
-			if (emu(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
+			SwapChequeSales(_Last, _Mid);
+			if (CompareStrings(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
 			{
-				fzq(_Mid, _First);
+				SwapChequeSales(_Mid, _First);
 			}
 		}
 	}
@@ -454,7 +454,7 @@ internal partial class Module1
 		for (_Idx = _Hole - 1 >> 1; _Top < _Hole; _Idx = _Idx - 1 >> 1)
 		{
 			_Ptr = (Protocol.ChequeSale*)((nint)_First + _Idx * 520);
-			if (emu(_ValKey, (std.at*)((nint)_Ptr + 56)) <= 0)
+			if (CompareStrings(_ValKey, (std.at*)((nint)_Ptr + 56)) <= 0)
 			{
 				break;
 			}
@@ -467,16 +467,16 @@ internal partial class Module1
 	internal static unsafe void MedianOfThreeChequeSales(Protocol.ChequeSale* _First, Protocol.ChequeSale* _Mid, Protocol.ChequeSale* _Last, l.__l2.xu _Pred)
 	{
 		std.at* _FirstKey = (std.at*)((nint)_First + 56);
-		if (emu(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
+		if (CompareStrings(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
 		{
-			fzq(_Mid, _First);
+			SwapChequeSales(_Mid, _First);
 		}
-		if (emu((std.at*)((nint)_Mid + 56), (std.at*)((nint)_Last + 56)) > 0)
+		if (CompareStrings((std.at*)((nint)_Mid + 56), (std.at*)((nint)_Last + 56)) > 0)
 		{
-			fzq(_Last, _Mid);
-			if (emu(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
+			SwapChequeSales(_Last, _Mid);
+			if (CompareStrings(_FirstKey, (std.at*)((nint)_Mid + 56)) > 0)
 			{
-				fzq(_Mid, _First);
+				SwapChequeSales(_Mid, _First);
 			}
 		}
 	}
@@ -496,7 +496,7 @@ internal partial class Module1
 
 	internal static unsafe void ReleaseNodeTree(std.abo* _this)
 	{
-		gco((std.abz*)_this, (std.acc*)_this);
+		EraseNodeTreeAndHead((std.abz*)_this, (std.acc*)_this);
 	}
 
 	internal static unsafe void FreeStorage(std.abn* _this)
@@ -505,7 +505,7 @@ internal partial class Module1
 		_Pstart = (uint)*(int*)((nint)_this + 4);
 		if (_Pstart != 0u)
 		{
-			ecv(_Pstart);
+			FreeBlock(_Pstart);
 		}
 	}
 
@@ -620,7 +620,7 @@ internal partial class Module1
 		_Ptr = *(PosnetThermalDriverSettings**)((nint)_this + 12);
 		if (_Ptr != null)
 		{
-			eru((Device.DeviceSettings*)_Ptr);
+			DestroyDeviceSettings((Device.DeviceSettings*)_Ptr);
 			delete((void*)_Ptr, 88u);
 		}
 	}
@@ -631,7 +631,7 @@ internal partial class Module1
 		_Ptr = *(PosnetThermalDriverSettings**)_this;
 		if (_Ptr != null)
 		{
-			eru((Device.DeviceSettings*)_Ptr);
+			DestroyDeviceSettings((Device.DeviceSettings*)_Ptr);
 			delete((void*)_Ptr, 88u);
 		}
 	}
@@ -642,10 +642,10 @@ internal partial class Module1
 		uint _Bytes;
 		if (_Count > 97612893u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		_Bytes = _Count * 44u;
-		_Ptr = _Bytes >= 4096u ? emh(_Bytes) : (_Bytes != 0u ? @new(_Bytes) : null);
+		_Ptr = _Bytes >= 4096u ? AllocateLargeBlock(_Bytes) : (_Bytes != 0u ? @new(_Bytes) : null);
 		return (std.abw*)_Ptr;
 	}
 
@@ -655,10 +655,10 @@ internal partial class Module1
 		uint _Bytes;
 		if (_Count > 134217727u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		_Bytes = _Count * 32u;
-		_Ptr = _Bytes >= 4096u ? emh(_Bytes) : (_Bytes != 0u ? @new(_Bytes) : null);
+		_Ptr = _Bytes >= 4096u ? AllocateLargeBlock(_Bytes) : (_Bytes != 0u ? @new(_Bytes) : null);
 		return (std.aby*)_Ptr;
 	}
 
@@ -704,7 +704,7 @@ internal partial class Module1
 			EraseWideTree(_this, _Al, *(std.abw**)((nint)_Rootnode + 8));
 			_Node = _Rootnode;
 			_Rootnode = *(std.abw**)_Rootnode;
-			gdz(_Al, _Node);
+			FreeKeyedNode(_Al, _Node);
 		}
 	}
 

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal static unsafe std.at* efw(std.at* _this, std.at* _Right)
+	internal static unsafe std.at* AssignString(std.at* _this, std.at* _Right)
 	{
 		char* _Ptr;
 		char* _Source;
@@ -42,7 +42,7 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal static unsafe void egr(std.at* _this)
+	internal static unsafe void TidyString(std.at* _this)
 	{
 		uint _Capacity = *(uint*)((nint)_this + 20);
 		if (_Capacity > 7u)
@@ -54,7 +54,7 @@ internal partial class Module1
 		*(short*)_this = 0;
 	}
 
-	internal static unsafe void egv(std.at* _this, std.at* _Right)
+	internal static unsafe void MoveString(std.at* _this, std.at* _Right)
 	{
 		memmove((void*)_this, (void*)_Right, 24u);
 		*(int*)((nint)_Right + 16) = 0;
@@ -62,7 +62,7 @@ internal partial class Module1
 		*(short*)_Right = 0;
 	}
 
-	internal static unsafe int emu(std.at* _Left, std.at* _Right)
+	internal static unsafe int CompareStrings(std.at* _Left, std.at* _Right)
 	{
 		char* _Lptr = *(uint*)((nint)_Left + 20) > 7u ? *(char**)_Left : (char*)_Left;
 		char* _Rptr = *(uint*)((nint)_Right + 20) > 7u ? *(char**)_Right : (char*)_Right;
@@ -83,25 +83,25 @@ internal partial class Module1
 		return _Lsize > _Rsize ? 1 : 0;
 	}
 
-	internal static unsafe std.at* eov(std.fb* vector, std.at* value)
+	internal static unsafe std.at* EmplaceStringWithRoom(std.fb* vector, std.at* value)
 	{
 		std.at* _Result = *(std.at**)((nint)vector + 4);
 		*(int*)((nint)_Result + 16) = 0;
 		*(int*)((nint)_Result + 20) = 7;
 		*(short*)_Result = 0;
-		efw(_Result, value);
+		AssignString(_Result, value);
 		*(int*)((nint)vector + 4) = (int)_Result + 24;
 		return _Result;
 	}
 
-	internal static unsafe std.at* eow(std.fb* vector, uint _Whereptr, std.at* value)
+	internal static unsafe std.at* EmplaceStringReallocate(std.fb* vector, uint _Whereptr, std.at* value)
 	{
 		int _First = *(int*)vector;
 		int _Last = *(int*)((nint)vector + 4);
 		uint _Oldsize = (uint)(_Last - _First) / 24u;
 		if (_Oldsize == 178956970u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint _Newcapacity = CalculateGrowth(vector, _Oldsize + 1u);
 		std.at* _Newvec = Allocate((std.fz*)vector, _Newcapacity);
@@ -110,7 +110,7 @@ internal partial class Module1
 		*(int*)((nint)_Constructed + 16) = 0;
 		*(int*)((nint)_Constructed + 20) = 7;
 		*(short*)_Constructed = 0;
-		efw(_Constructed, value);
+		AssignString(_Constructed, value);
 		memmove((void*)_Newvec, (void*)_First, (uint)_Whereoff);
 		memmove((void*)((nint)_Constructed + 24), (void*)_Whereptr, (uint)(_Last - (int)_Whereptr));
 		if (_First != 0)
@@ -123,7 +123,7 @@ internal partial class Module1
 		return _Constructed;
 	}
 
-	internal static unsafe void egh(std.fb* _this)
+	internal static unsafe void TidyStringVector(std.fb* _this)
 	{
 		int _First = *(int*)_this;
 		if (_First != 0)
@@ -131,7 +131,7 @@ internal partial class Module1
 			int _Last = *(int*)((nint)_this + 4);
 			for (int _Current = _First; _Current != _Last; _Current = _Current + 24)
 			{
-				egr((std.at*)_Current);
+				TidyString((std.at*)_Current);
 			}
 			delete((void*)_First, (uint)(*(int*)((nint)_this + 8) - _First));
 			*(int*)_this = 0;
@@ -140,7 +140,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void ezr(std.ss* _this)
+	internal static unsafe void TidyFiscalTagVector(std.ss* _this)
 	{
 		int _First = *(int*)_this;
 		if (_First != 0)
@@ -152,7 +152,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe byte* ekh(byte* _First, uint _Count, std.fi* _Al)
+	internal static unsafe byte* ZeroConstructBytes(byte* _First, uint _Count, std.fi* _Al)
 	{
 		while (_Count != 0u)
 		{
@@ -163,32 +163,32 @@ internal partial class Module1
 		return _First;
 	}
 
-	internal static unsafe void evh(std.ey* vector, uint _Count, byte** _First, byte** _Last)
+	internal static unsafe void ConstructBytes(std.ey* vector, uint _Count, byte** _First, byte** _Last)
 	{
 		if (_Count != 0u)
 		{
 			if (_Count > 2147483647u)
 			{
-				ect();
+				ThrowLengthError();
 			}
 			AllocateBuffer((std.om*)vector, _Count);
 			*(int*)((nint)vector + 4) = (int)UninitializedCopy(*_First, *_Last, *(byte**)vector, (std.fi*)vector);
 		}
 	}
 
-	internal static unsafe void ewt(std.ey* vector, uint _Newsize, std._Value_init_tag* _Val)
+	internal static unsafe void ResizeBytesReallocate(std.ey* vector, uint _Newsize, std._Value_init_tag* _Val)
 	{
 		void* _Ptr;
 		if (_Newsize > 2147483647u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		int _First = *(int*)vector;
 		uint _Oldsize = (uint)(*(int*)((nint)vector + 4) - _First);
 		uint _Newcapacity = CalculateGrowth(vector, _Newsize);
 		if (_Newcapacity >= 4096u)
 		{
-			_Ptr = emh(_Newcapacity);
+			_Ptr = AllocateLargeBlock(_Newcapacity);
 		}
 		else if (_Newcapacity != 0u)
 		{
@@ -198,7 +198,7 @@ internal partial class Module1
 		{
 			_Ptr = null;
 		}
-		ekh((byte*)((nint)_Ptr + (int)_Oldsize), _Newsize - _Oldsize, (std.fi*)vector);
+		ZeroConstructBytes((byte*)((nint)_Ptr + (int)_Oldsize), _Newsize - _Oldsize, (std.fi*)vector);
 		UninitializedMove((byte*)_First, (byte*)(_First + (int)_Oldsize), (byte*)_Ptr, (std.fi*)vector);
 		if (_First != 0)
 		{
@@ -209,40 +209,40 @@ internal partial class Module1
 		*(int*)((nint)vector + 8) = (int)_Ptr + (int)_Newcapacity;
 	}
 
-	internal static unsafe char* emf(char* _First, char* _Last, char* _Dest)
+	internal static unsafe char* MoveBackward(char* _First, char* _Last, char* _Dest)
 	{
 		uint length = (uint)(int)((nint)_Last - (nint)_First);
 		return (char*)memmove((void*)((nint)_Dest - (int)length), (void*)_First, length);
 	}
 
-	internal static unsafe Protocol.CashRegisterVatData* fln(std.sx* allocator, uint _Count)
+	internal static unsafe Protocol.CashRegisterVatData* AllocateVatData(std.sx* allocator, uint _Count)
 	{
 		uint size;
 		if (_Count > 41297762)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 104;
-		return (Protocol.CashRegisterVatData *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (Protocol.CashRegisterVatData *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
-	internal static unsafe Protocol.FiscalRegisterTaxItem* flo(std.sz* allocator, uint _Count)
+	internal static unsafe Protocol.FiscalRegisterTaxItem* AllocateTaxItems(std.sz* allocator, uint _Count)
 	{
 		uint size;
 		if (_Count > 59652323)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		size = _Count * 72;
-		return (Protocol.FiscalRegisterTaxItem *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) emh(size));
+		return (Protocol.FiscalRegisterTaxItem *) ((size < 4096) ? ((size != 0) ? (void*) @new(size) : null) : (void*) AllocateLargeBlock(size));
 	}
 
-	internal static unsafe void fti(std.sp* vector, uint _Newsize)
+	internal static unsafe void ClearAndReserveVatData(std.sp* vector, uint _Newsize)
 	{
 		uint _Newcapacity;
 		if (_Newsize > 41297762u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		int _First = *(int*)vector;
 		uint _Oldcapacity = (uint)(*(int*)((nint)vector + 8) - _First) / 104u;
@@ -263,7 +263,7 @@ internal partial class Module1
 			int _Last = *(int*)((nint)vector + 4);
 			for (int _Current = _First; _Current != _Last; _Current = _Current + 104)
 			{
-				fkp((Protocol.CashRegisterVatData*)_Current, 0u);
+				DestroyVatData((Protocol.CashRegisterVatData*)_Current, 0u);
 			}
 			delete((void*)_First, _Oldcapacity * 104u);
 			*(int*)vector = 0;
@@ -273,11 +273,11 @@ internal partial class Module1
 		BuyVatDataStorage(vector, _Newcapacity);
 	}
 
-	internal static unsafe void ftj(std.st* vector, uint _Newsize)
+	internal static unsafe void ClearAndReserveSupportedCommands(std.st* vector, uint _Newsize)
 	{
 		if (_Newsize > 82595524u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint _Newcapacity = CalculateSupportedCommandGrowth(vector, _Newsize);
 		int _First = *(int*)vector;
@@ -286,7 +286,7 @@ internal partial class Module1
 			int _Last = *(int*)((nint)vector + 4);
 			for (int _Current = _First; _Current != _Last; _Current = _Current + 52)
 			{
-				fwc((Protocol.SupportedCommand*)_Current, 0u);
+				DestroySupportedCommand((Protocol.SupportedCommand*)_Current, 0u);
 			}
 			delete((void*)_First, (uint)(*(int*)((nint)vector + 8) - _First));
 			*(int*)vector = 0;
@@ -296,12 +296,12 @@ internal partial class Module1
 		BuySupportedCommandStorage(vector, _Newcapacity);
 	}
 
-	internal static unsafe void ftk(std.su* vector, uint _Newsize)
+	internal static unsafe void ClearAndReserveTaxItems(std.su* vector, uint _Newsize)
 	{
 		uint _Newcapacity;
 		if (_Newsize > 59652323u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		int _First = *(int*)vector;
 		uint _Oldcapacity = (uint)(*(int*)((nint)vector + 8) - _First) / 72u;
@@ -322,7 +322,7 @@ internal partial class Module1
 			int _Last = *(int*)((nint)vector + 4);
 			for (int _Current = _First; _Current != _Last; _Current = _Current + 72)
 			{
-				fkq((Protocol.FiscalRegisterTaxItem*)_Current, 0u);
+				DestroyTaxItem((Protocol.FiscalRegisterTaxItem*)_Current, 0u);
 			}
 			delete((void*)_First, _Oldcapacity * 72u);
 			*(int*)vector = 0;
@@ -332,7 +332,7 @@ internal partial class Module1
 		BuyTaxItemStorage(vector, _Newcapacity);
 	}
 
-	internal static unsafe Protocol.CashRegisterVatData* fvj(Protocol.CashRegisterVatData* _First, uint _Count, Protocol.CashRegisterVatData* _Dest, std.sx* _Al)
+	internal static unsafe Protocol.CashRegisterVatData* UninitializedCopyVatData(Protocol.CashRegisterVatData* _First, uint _Count, Protocol.CashRegisterVatData* _Dest, std.sx* _Al)
 	{
 		while (_Count != 0u)
 		{
@@ -351,7 +351,7 @@ internal partial class Module1
 		return _Dest;
 	}
 
-	internal static unsafe Protocol.SupportedCommand* fvl(Protocol.SupportedCommand* _First, uint _Count, Protocol.SupportedCommand* _Dest, std.sy* _Al)
+	internal static unsafe Protocol.SupportedCommand* UninitializedCopySupportedCommands(Protocol.SupportedCommand* _First, uint _Count, Protocol.SupportedCommand* _Dest, std.sy* _Al)
 	{
 		while (_Count != 0u)
 		{
@@ -362,8 +362,8 @@ internal partial class Module1
 			*(int*)((nint)_Dest + 44) = 0;
 			*(int*)((nint)_Dest + 48) = 7;
 			*(short*)((nint)_Dest + 28) = 0;
-			efw((std.at*)((nint)_Dest + 4), (std.at*)((nint)_First + 4));
-			efw((std.at*)((nint)_Dest + 28), (std.at*)((nint)_First + 28));
+			AssignString((std.at*)((nint)_Dest + 4), (std.at*)((nint)_First + 4));
+			AssignString((std.at*)((nint)_Dest + 28), (std.at*)((nint)_First + 28));
 			_Dest = (Protocol.SupportedCommand*)((nint)_Dest + 52);
 			_First = (Protocol.SupportedCommand*)((nint)_First + 52);
 			_Count = _Count - 1u;
@@ -371,7 +371,7 @@ internal partial class Module1
 		return _Dest;
 	}
 
-	internal static unsafe Protocol.FiscalRegisterTaxItem* fvp(Protocol.FiscalRegisterTaxItem* _First, uint _Count, Protocol.FiscalRegisterTaxItem* _Dest, std.sz* _Al)
+	internal static unsafe Protocol.FiscalRegisterTaxItem* UninitializedCopyTaxItems(Protocol.FiscalRegisterTaxItem* _First, uint _Count, Protocol.FiscalRegisterTaxItem* _Dest, std.sz* _Al)
 	{
 		while (_Count != 0u)
 		{
@@ -390,20 +390,20 @@ internal partial class Module1
 		return _Dest;
 	}
 
-	internal static unsafe Protocol.FiscalRegisterPaymentTypeInfo* fvq(std.sv* vector, Protocol.FiscalRegisterPaymentTypeInfo* _Whereptr, Protocol.FiscalRegisterPaymentTypeInfo* _Obj)
+	internal static unsafe Protocol.FiscalRegisterPaymentTypeInfo* EmplacePaymentTypeReallocate(std.sv* vector, Protocol.FiscalRegisterPaymentTypeInfo* _Whereptr, Protocol.FiscalRegisterPaymentTypeInfo* _Obj)
 	{
 		int _First = *(int*)vector;
 		int _Last = *(int*)((nint)vector + 4);
 		uint _Oldsize = (uint)(_Last - _First) / 56u;
 		if (_Oldsize == 76695844u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint _Newcapacity = CalculatePaymentTypeGrowth(vector, _Oldsize + 1u);
 		Protocol.FiscalRegisterPaymentTypeInfo* _Newvec = AllocatePaymentTypeInfos((std.ta*)vector, _Newcapacity);
 		int _Whereoff = (int)_Whereptr - _First;
 		Protocol.FiscalRegisterPaymentTypeInfo* _Constructed = (Protocol.FiscalRegisterPaymentTypeInfo*)((nint)_Newvec + _Whereoff);
-		fyx(_Constructed, _Obj);
+		CopyPaymentTypeInfo(_Constructed, _Obj);
 		memmove((void*)_Newvec, (void*)_First, (uint)_Whereoff);
 		memmove((void*)((nint)_Constructed + 56), (void*)_Whereptr, (uint)(_Last - (int)_Whereptr));
 		if (_First != 0)
@@ -416,16 +416,16 @@ internal partial class Module1
 		return _Constructed;
 	}
 
-	internal static unsafe Protocol.FiscalRegisterPaymentTypeInfo* fyx(Protocol.FiscalRegisterPaymentTypeInfo* _this, Protocol.FiscalRegisterPaymentTypeInfo* _Right)
+	internal static unsafe Protocol.FiscalRegisterPaymentTypeInfo* CopyPaymentTypeInfo(Protocol.FiscalRegisterPaymentTypeInfo* _this, Protocol.FiscalRegisterPaymentTypeInfo* _Right)
 	{
 		memmove((void*)_this, (void*)_Right, 56u);
 		return _this;
 	}
 
-	internal static unsafe void* fkp(Protocol.CashRegisterVatData* _this, uint _Flags)
+	internal static unsafe void* DestroyVatData(Protocol.CashRegisterVatData* _this, uint _Flags)
 	{
-		egr((std.at*)((nint)_this + 40));
-		egr((std.at*)((nint)_this + 8));
+		TidyString((std.at*)((nint)_this + 40));
+		TidyString((std.at*)((nint)_this + 8));
 		if ((_Flags & 1u) != 0u)
 		{
 			delete((void*)_this, 104u);
@@ -433,10 +433,10 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal static unsafe void* fkq(Protocol.FiscalRegisterTaxItem* _this, uint _Flags)
+	internal static unsafe void* DestroyTaxItem(Protocol.FiscalRegisterTaxItem* _this, uint _Flags)
 	{
-		egr((std.at*)((nint)_this + 40));
-		egr((std.at*)((nint)_this + 8));
+		TidyString((std.at*)((nint)_this + 40));
+		TidyString((std.at*)((nint)_this + 8));
 		if ((_Flags & 1u) != 0u)
 		{
 			delete((void*)_this, 72u);
@@ -444,10 +444,10 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal static unsafe void* fwc(Protocol.SupportedCommand* _this, uint _Flags)
+	internal static unsafe void* DestroySupportedCommand(Protocol.SupportedCommand* _this, uint _Flags)
 	{
-		egr((std.at*)((nint)_this + 28));
-		egr((std.at*)((nint)_this + 4));
+		TidyString((std.at*)((nint)_this + 28));
+		TidyString((std.at*)((nint)_this + 4));
 		if ((_Flags & 1u) != 0u)
 		{
 			delete((void*)_this, 52u);
@@ -455,7 +455,7 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal static unsafe void* fwd(Protocol.FiscalRegisterPaymentTypeInfo* _this, uint _Flags)
+	internal static unsafe void* DestroyPaymentTypeInfo(Protocol.FiscalRegisterPaymentTypeInfo* _this, uint _Flags)
 	{
 		if ((_Flags & 1u) != 0u)
 		{
@@ -464,9 +464,9 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal static unsafe void* fwe(std.ow* _this, uint _Flags)
+	internal static unsafe void* DestroyMapValue(std.ow* _this, uint _Flags)
 	{
-		egr((std.at*)_this);
+		TidyString((std.at*)_this);
 		if ((_Flags & 1u) != 0u)
 		{
 			delete((void*)_this, 32u);
@@ -474,26 +474,26 @@ internal partial class Module1
 		return _this;
 	}
 
-	internal static unsafe SendPluItemResult* ggq(SendPluItemResult* _this, SendPluItemResult* _Right)
+	internal static unsafe SendPluItemResult* CopyPluItemResult(SendPluItemResult* _this, SendPluItemResult* _Right)
 	{
 		memmove((void*)_this, (void*)_Right, 48u);
 		return _this;
 	}
 
-	internal static unsafe SendPluItemResult* ggl(CppResultVector* vector, SendPluItemResult* _Whereptr, SendPluItemResult* _Val)
+	internal static unsafe SendPluItemResult* EmplacePluItemResultReallocate(CppResultVector* vector, SendPluItemResult* _Whereptr, SendPluItemResult* _Val)
 	{
 		int _First = *(int*)vector;
 		int _Last = *(int*)((nint)vector + 4);
 		uint _Oldsize = (uint)(_Last - _First) / 48u;
 		if (_Oldsize == 89478485u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint _Newcapacity = GetGrowthCapacity(vector, _Oldsize + 1u);
 		SendPluItemResult* _Newvec = AllocPluItemResults((CppResultBuffer*)vector, _Newcapacity);
 		int _Whereoff = (int)_Whereptr - _First;
 		SendPluItemResult* _Constructed = (SendPluItemResult*)((nint)_Newvec + _Whereoff);
-		ggq(_Constructed, _Val);
+		CopyPluItemResult(_Constructed, _Val);
 		memmove((void*)_Newvec, (void*)_First, (uint)_Whereoff);
 		memmove((void*)((nint)_Constructed + 48), (void*)_Whereptr, (uint)(_Last - (int)_Whereptr));
 		if (_First != 0)
@@ -506,7 +506,7 @@ internal partial class Module1
 		return _Constructed;
 	}
 
-	internal static unsafe void ggh(CppResultVector* _this)
+	internal static unsafe void TidyResultVector(CppResultVector* _this)
 	{
 		int _First = *(int*)_this;
 		if (_First != 0)
@@ -518,7 +518,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe VideoDeviceInfoNet* gia(CppVideoInfoVector* vector, VideoDeviceInfoNet* _Val)
+	internal static unsafe VideoDeviceInfoNet* EmplaceVideoDeviceInfoWithRoom(CppVideoInfoVector* vector, VideoDeviceInfoNet* _Val)
 	{
 		VideoDeviceInfoNet* _Result = *(VideoDeviceInfoNet**)((nint)vector + 4);
 		memmove((void*)_Result, (void*)_Val, 48u);
@@ -526,14 +526,14 @@ internal partial class Module1
 		return _Result;
 	}
 
-	internal static unsafe VideoDeviceInfoNet* gib(CppVideoInfoVector* vector, VideoDeviceInfoNet* _Whereptr, VideoDeviceInfoNet* _Val)
+	internal static unsafe VideoDeviceInfoNet* EmplaceVideoDeviceInfoReallocate(CppVideoInfoVector* vector, VideoDeviceInfoNet* _Whereptr, VideoDeviceInfoNet* _Val)
 	{
 		int _First = *(int*)vector;
 		int _Last = *(int*)((nint)vector + 4);
 		uint _Oldsize = (uint)(_Last - _First) / 48u;
 		if (_Oldsize == 89478485u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint _Newcapacity = GetVideoGrowthCapacity(vector, _Oldsize + 1u);
 		VideoDeviceInfoNet* _Newvec = AllocVideoDeviceInfos((CppVideoInfoBuffer*)vector, _Newcapacity);
@@ -552,42 +552,42 @@ internal partial class Module1
 		return _Constructed;
 	}
 
-	internal static unsafe void evc(std.pc* _this, std.pi* _Al)
+	internal static unsafe void EraseFontTreeAndHead(std.pc* _this, std.pi* _Al)
 	{
 		std.pb* _Head = *(std.pb**)_this;
 		EraseFontTree(_this, _Al, *(std.pb**)((nint)_Head + 4));
 		delete((void*)_Head, 40u);
 	}
 
-	internal static unsafe void eve(std.pe* _this, std.pl* _Al)
+	internal static unsafe void EraseTreeAndHead(std.pe* _this, std.pl* _Al)
 	{
 		std.pd* _Head = *(std.pd**)_this;
 		EraseTree(_this, _Al, *(std.pd**)((nint)_Head + 4));
 		delete((void*)_Head, 52u);
 	}
 
-	internal static unsafe void gco(std.abz* _this, std.acc* _Al)
+	internal static unsafe void EraseNodeTreeAndHead(std.abz* _this, std.acc* _Al)
 	{
 		std.aby* _Head = *(std.aby**)_this;
 		EraseNodeTree(_this, _Al, *(std.aby**)((nint)_Head + 4));
 		delete((void*)_Head, 32u);
 	}
 
-	internal static unsafe void eus(std.pa* _this)
+	internal static unsafe void EraseSubtreeAndHead(std.pa* _this)
 	{
 		std.yv* _Head = *(std.yv**)_this;
 		EraseSubtree((std.yw*)_this, (std.zf*)_this, *(std.yv**)((nint)_Head + 4));
 		delete((void*)_Head, 24u);
 	}
 
-	internal static unsafe int evd(std.oj* _this, std.at* _Keyval)
+	internal static unsafe int FindNode(std.oj* _this, std.at* _Keyval)
 	{
 		std.pd* _Head = *(std.pd**)_this;
 		std.pd* _Trynode = *(std.pd**)((nint)_Head + 4);
 		std.pd* _Bound = _Head;
 		while (*(sbyte*)((nint)_Trynode + 13) == 0)
 		{
-			if (emu((std.at*)((nint)_Trynode + 16), _Keyval) < 0)
+			if (CompareStrings((std.at*)((nint)_Trynode + 16), _Keyval) < 0)
 			{
 				_Trynode = *(std.pd**)((nint)_Trynode + 8);
 			}
@@ -597,38 +597,38 @@ internal partial class Module1
 				_Trynode = *(std.pd**)_Trynode;
 			}
 		}
-		if (_Bound == _Head || emu(_Keyval, (std.at*)((nint)_Bound + 16)) < 0)
+		if (_Bound == _Head || CompareStrings(_Keyval, (std.at*)((nint)_Bound + 16)) < 0)
 		{
 			return (int)_Head;
 		}
 		return (int)_Bound;
 	}
 
-	internal static unsafe void exv(std.pl* _Al, std.pd* _Ptr)
+	internal static unsafe void FreeKeyedNode(std.pl* _Al, std.pd* _Ptr)
 	{
-		egr((std.at*)((nint)_Ptr + 16));
+		TidyString((std.at*)((nint)_Ptr + 16));
 		delete((void*)_Ptr, 52u);
 	}
 
-	internal static unsafe void fya(std.zh* _Al, std.yz* _Ptr)
+	internal static unsafe void FreeKeyedNode(std.zh* _Al, std.yz* _Ptr)
 	{
-		egr((std.at*)((nint)_Ptr + 16));
+		TidyString((std.at*)((nint)_Ptr + 16));
 		delete((void*)_Ptr, 44u);
 	}
 
-	internal static unsafe void fyb(std.zi* _Al, std.wm* _Ptr)
+	internal static unsafe void FreeKeyedNode(std.zi* _Al, std.wm* _Ptr)
 	{
-		egr((std.at*)((nint)_Ptr + 16));
+		TidyString((std.at*)((nint)_Ptr + 16));
 		delete((void*)_Ptr, 44u);
 	}
 
-	internal static unsafe void gdz(std.acb* _Al, std.abw* _Ptr)
+	internal static unsafe void FreeKeyedNode(std.acb* _Al, std.abw* _Ptr)
 	{
-		egr((std.at*)((nint)_Ptr + 16));
+		TidyString((std.at*)((nint)_Ptr + 16));
 		delete((void*)_Ptr, 44u);
 	}
 
-	internal static unsafe void eug(std.ew* _this)
+	internal static unsafe void ClearList(std.ew* _this)
 	{
 		int _Head = *(int*)_this;
 		int _Pnode = *(int*)_Head;
@@ -638,17 +638,17 @@ internal partial class Module1
 		while (_Pnode != _Head)
 		{
 			int _Pnext = *(int*)_Pnode;
-			ecv((uint)_Pnode);
+			FreeBlock((uint)_Pnode);
 			_Pnode = _Pnext;
 		}
 	}
 
-	internal static unsafe void glv(std.fo* _this)
+	internal static unsafe void FreeListHead(std.fo* _this)
 	{
-		ecv((uint)(*(int*)_this));
+		FreeBlock((uint)(*(int*)_this));
 	}
 
-	internal static unsafe void eup(std.om* _this)
+	internal static unsafe void TidyByteBuffer(std.om* _this)
 	{
 		int _First = *(int*)_this;
 		if (_First != 0)
@@ -660,40 +660,40 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void fsi(uint _Ptr, int _Count)
+	internal static unsafe void Deallocate(uint _Ptr, int _Count)
 	{
 		delete((void*)_Ptr, (uint)_Count);
 	}
 
-	internal static unsafe void exk(Wrappers.mz.na* _this)
+	internal static unsafe void DestroyData(Wrappers.mz.na* _this)
 	{
 	}
 
-	internal static unsafe void exl(Wrappers.mw.mx* _this)
+	internal static unsafe void DestroyData(Wrappers.mw.mx* _this)
 	{
 	}
 
-	internal static unsafe void eyd(Wrappers.nk.nl* _this)
+	internal static unsafe void DestroyData(Wrappers.nk.nl* _this)
 	{
 	}
 
-	internal static unsafe void fzm(Wrappers.ne.nf* _this)
+	internal static unsafe void DestroyData(Wrappers.ne.nf* _this)
 	{
 	}
 
-	internal static unsafe void fuc(SparkDriverSettings* _this)
+	internal static unsafe void DestroySparkDriverSettings(SparkDriverSettings* _this)
 	{
 	}
 
-	internal static unsafe void eru(Device.DeviceSettings* _this)
+	internal static unsafe void DestroyDeviceSettings(Device.DeviceSettings* _this)
 	{
 	}
 
-	internal static unsafe void ggw(NciEcrUnmanagedWrapper* _this)
+	internal static unsafe void EndWeightRead(NciEcrUnmanagedWrapper* _this)
 	{
 	}
 
-	internal static unsafe void fzq(Protocol.ChequeSale* _Left, Protocol.ChequeSale* _Right)
+	internal static unsafe void SwapChequeSales(Protocol.ChequeSale* _Left, Protocol.ChequeSale* _Right)
 	{
 		int _Word;
 		for (int _Idx = 0; _Idx < 520; _Idx = _Idx + 4)
@@ -704,7 +704,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe boost.hh* emk(boost.algorithm.detail.gf* _this, boost.hh* result, std.du _Begin, std.du _End)
+	internal static unsafe boost.hh* FindSeparators(boost.algorithm.detail.gf* _this, boost.hh* result, std.du _Begin, std.du _End)
 	{
 		char* _First = *(char**)&_Begin;
 		char* _Last = *(char**)&_End;
@@ -754,7 +754,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool eqp(boost.hh* _Left, boost.hh* _Right)
+	internal static unsafe bool RangesEqual(boost.hh* _Left, boost.hh* _Right)
 	{
 		char* _Lfirst = *(char**)_Left;
 		char* _Llast = *(char**)((nint)_Left + 4);

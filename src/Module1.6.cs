@@ -23,29 +23,29 @@ internal enum __scrt_native_startup_state
 
 internal unsafe partial class Module1
 {
-	internal static int eav;
-	internal static bool eau;
-	internal static bool ebb;
-	internal static bool eay;
-	internal static bool eas;
+	internal static int LoadCount;
+	internal static bool IsProcessInitialized;
+	internal static bool IsNativeInitialized;
+	internal static bool IsNativeRuntimeStarted;
+	internal static bool IsModuleInitialized;
 	internal static bool IsShutdownPending;
-	internal static int PrimaryCount;
-	internal static int SecondaryCount;
+	internal static int DomainUninitialized;
+	internal static int DomainInitialized;
 	internal static uint __scrt_native_dllmain_reason;
 	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
-	internal static _Fac_node* ebn;
-	internal static void** ebo;
-	internal static void** ebs;
-	internal static uint ebp;
+	internal static _Fac_node* FacetList;
+	internal static void** __onexitbegin_m;
+	internal static void** __onexitend_m;
+	internal static uint __exit_list_size;
 	internal static void** __onexitbegin_app_domain;
 	internal static void** __onexitend_app_domain;
 	internal static uint __exit_list_size_app_domain;
-	internal static Progress PrimaryProgress;
-	internal static Progress SecondaryProgress;
-	internal static Progress TertiaryProgress;
-	internal static Progress FinalProgress;
-	internal static void* ContextPointer;
-	internal static int ContextFlag;
+	internal static Progress VtableProgress;
+	internal static Progress NativeProgress;
+	internal static Progress ProcessProgress;
+	internal static Progress AppDomainProgress;
+	internal static void* LockObjectHandle;
+	internal static int LockScopeCount;
 
 	[ThreadStatic]
 	private static IntPtr currentExceptionSlots;
@@ -54,7 +54,7 @@ internal unsafe partial class Module1
 	internal static extern void* @new(uint _Size);
 
 	[DllImport("msvcrt", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
-	internal static extern void* emh(uint _Bytes);
+	internal static extern void* AllocateLargeBlock(uint _Bytes);
 
 	[DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl)]
 	private static extern void free(void* _Block);
@@ -70,12 +70,12 @@ internal unsafe partial class Module1
 		free(_Block);
 	}
 
-	internal static void ecv(uint _Block)
+	internal static void FreeBlock(uint _Block)
 	{
 		free((void*)_Block);
 	}
 
-	internal static void ect()
+	internal static void ThrowLengthError()
 	{
 		throw new Exception("vector too long");
 	}
@@ -120,61 +120,61 @@ internal unsafe partial class Module1
 	}
 
 	[SecurityCritical]
-	internal static void gjj(LanguageSupport* support)
+	internal static void InitializeModule(LanguageSupport* support)
 	{
-		ResetWaitState();
-		ResetExitGuard();
-		ClearStartupFlag();
-		ResetProgressO();
-		ResetProgressR();
-		ResetProgressX();
-		ResetProgressB();
+		ResetDomainInitialized();
+		ResetDomainUninitialized();
+		ClearShutdownPending();
+		ResetVtableProgress();
+		ResetNativeProgress();
+		ResetProcessProgress();
+		ResetAppDomainProgress();
 		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during vtable initialization.\n");
-		PrimaryProgress = Progress.Started;
-		PrimaryProgress = Progress.Finished;
+		VtableProgress = Progress.Started;
+		VtableProgress = Progress.Finished;
 		InitializeDefaultAppDomain(support);
 		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during native initialization.\n");
-		SecondaryProgress = Progress.Started;
-		SecondaryProgress = Progress.Finished;
+		NativeProgress = Progress.Started;
+		NativeProgress = Progress.Finished;
 		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during process initialization.\n");
-		TertiaryProgress = Progress.Started;
-		TertiaryProgress = Progress.Finished;
+		ProcessProgress = Progress.Started;
+		ProcessProgress = Progress.Finished;
 		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during appdomain initialization.\n");
-		FinalProgress = Progress.Started;
+		AppDomainProgress = Progress.Started;
 		_initatexit_app_domain();
-		FinalProgress = Progress.Finished;
+		AppDomainProgress = Progress.Finished;
 		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load during registration for the unload events.\n");
 		AddModuleUninitializeHandler(new EventHandler(OnProcessExit));
-		SecondaryCount = 1;
-		eas = true;
+		DomainInitialized = 1;
+		IsModuleInitialized = true;
 	}
 
 	[SecurityCritical]
-	internal static void giv()
+	internal static void InitializeNativeAndProcess()
 	{
 		if (IsNativeStartupPending())
 		{
-			ebb = true;
+			IsNativeInitialized = true;
 			__scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initialized;
 			_initatexit_m();
 			RegisterExitCallback();
 			RegisterAtExit();
-			eau = true;
+			IsProcessInitialized = true;
 		}
 	}
 
-	internal static bool gir()
+	internal static bool HasPerProcessInitializers()
 	{
 		return true;
 	}
 
-	internal static bool gis()
+	internal static bool HasNativeInitializers()
 	{
 		return false;
 	}
 
 	[SecurityCritical]
-	internal static void gjm()
+	internal static void UninitializeDefaultDomain()
 	{
 		RunExitCallbacks(null);
 	}
@@ -182,9 +182,9 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static int _atexit_m(delegate*<void> func)
 	{
-		fixed (uint* size = &ebp)
-		fixed (void*** end = &ebs)
-		fixed (void*** begin = &ebo)
+		fixed (uint* size = &__exit_list_size)
+		fixed (void*** end = &__onexitend_m)
+		fixed (void*** begin = &__onexitbegin_m)
 		{
 			return _atexit_helper(func, size, end, begin);
 		}
@@ -193,7 +193,7 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static void _exit_callback()
 	{
-		RunExitList(ref ebo, ref ebs);
+		RunExitList(ref __onexitbegin_m, ref __onexitend_m);
 	}
 
 	[SecurityCritical]
@@ -235,44 +235,44 @@ internal unsafe partial class Module1
 	}
 
 	[SecurityCritical]
-	internal static object gkd()
+	internal static object GetLockObject()
 	{
 		ValueType handle = GetStoredValue();
 		return handle == null ? null : ((GCHandle)handle).Target;
 	}
 
 	[SecurityCritical]
-	internal static void gkc(object value)
+	internal static void SetLockObject(object value)
 	{
-		if (ContextPointer == null)
+		if (LockObjectHandle == null)
 		{
-			ContextPointer = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+			LockObjectHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 		}
 		else
 		{
-			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(ContextPointer));
+			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(LockObjectHandle));
 			handle.Target = value;
 		}
 	}
 
 	[SecurityCritical]
-	internal static void gke()
+	internal static void FreeLockObject()
 	{
-		GCHandle.FromIntPtr(new IntPtr(ContextPointer)).Free();
-		ContextPointer = null;
+		GCHandle.FromIntPtr(new IntPtr(LockObjectHandle)).Free();
+		LockObjectHandle = null;
 	}
 
-	internal static void gjx()
+	internal static void TidyFacetList()
 	{
-		while (ebn != null)
+		while (FacetList != null)
 		{
-			_Fac_node* node = ebn;
-			ebn = (_Fac_node*)(*(int*)node);
+			_Fac_node* node = FacetList;
+			FacetList = (_Fac_node*)(*(int*)node);
 			delete(node, 8u);
 		}
 	}
 
-	internal static void eyq()
+	internal static void DestroyNilStringData()
 	{
 	}
 }

@@ -27,9 +27,9 @@ internal partial class Module1
 		uint last = (uint)(*(int*)((nint)vector + 4));
 		if ((int)last != *(int*)((nint)vector + 8))
 		{
-			return eov(vector, value);
+			return EmplaceStringWithRoom(vector, value);
 		}
-		return eow(vector, last, value);
+		return EmplaceStringReallocate(vector, last, value);
 	}
 
 	[SpecialName]
@@ -45,13 +45,13 @@ internal partial class Module1
 	{
 		if (_Count > 536870911u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint size = _Count * 8u;
 		void* result;
 		if (size >= 4096u)
 		{
-			result = emh(size);
+			result = AllocateLargeBlock(size);
 		}
 		else if (size != 0u)
 		{
@@ -77,7 +77,7 @@ internal partial class Module1
 					char value = *current;
 					if (value < *_First)
 					{
-						emf(_First, current, current + 1);
+						MoveBackward(_First, current, current + 1);
 						*_First = value;
 					}
 					else
@@ -249,7 +249,7 @@ internal partial class Module1
 
 	internal static unsafe boost.hh* ManageFunction(boost.hh* functor, boost.detail.function.function_buffer* function_obj_ptr, std.du a0, std.du a1)
 	{
-		emk((boost.algorithm.detail.gf*)function_obj_ptr, functor, a0, a1);
+		FindSeparators((boost.algorithm.detail.gf*)function_obj_ptr, functor, a0, a1);
 		return functor;
 	}
 
@@ -359,13 +359,13 @@ internal partial class Module1
 	{
 		if (_Count > 178956970u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint size = _Count * 24u;
 		void* result;
 		if (size >= 4096u)
 		{
-			result = emh(size);
+			result = AllocateLargeBlock(size);
 		}
 		else if (size != 0u)
 		{
@@ -434,7 +434,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)holder);
 		if (buffer != 0u)
 		{
-			egr((std.at*)buffer);
+			TidyString((std.at*)buffer);
 		}
 	}
 
@@ -442,13 +442,13 @@ internal partial class Module1
 	{
 		if (_Count > 1073741823u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint size = _Count * 4u;
 		void* result;
 		if (size >= 4096u)
 		{
-			result = emh(size);
+			result = AllocateLargeBlock(size);
 		}
 		else if (size != 0u)
 		{
@@ -479,7 +479,7 @@ internal partial class Module1
 			{
 				return false;
 			}
-			return eqp((boost.hh*)((nint)iterator + 32), (boost.hh*)((nint)Other + 32))
+			return RangesEqual((boost.hh*)((nint)iterator + 32), (boost.hh*)((nint)Other + 32))
 				&& *(int*)((nint)iterator + 40) == *(int*)((nint)Other + 40)
 				&& *(int*)((nint)iterator + 44) == *(int*)((nint)Other + 44);
 		}
@@ -535,8 +535,8 @@ internal partial class Module1
 	internal static unsafe void Destroy(std.ew* owner)
 	{
 		std.ew* member = (std.ew*)((nint)owner + 104);
-		eug(member);
-		glv((std.fo*)member);
+		ClearList(member);
+		FreeListHead((std.fo*)member);
 	}
 
 	internal static unsafe void FreeBuffer(Wrappers.mw* owner)
@@ -544,13 +544,13 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
 	internal static unsafe void DestroyTree(std.ny* tree)
 	{
-		eus((std.pa*)tree);
+		EraseSubtreeAndHead((std.pa*)tree);
 	}
 
 	internal static unsafe void FreeBuffer(Wrappers.nk* owner)
@@ -558,7 +558,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -567,7 +567,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -626,13 +626,13 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)item + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
 	internal static unsafe void TidyTree(std.ob* tree)
 	{
-		eve((std.pe*)tree, (std.pl*)tree);
+		EraseTreeAndHead((std.pe*)tree, (std.pl*)tree);
 	}
 
 	internal static unsafe void FreeBuffer(Wrappers.mz* owner)
@@ -640,13 +640,13 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
 	internal static unsafe void TidyTree(std.od* tree)
 	{
-		evc((std.pc*)tree, (std.pi*)tree);
+		EraseFontTreeAndHead((std.pc*)tree, (std.pi*)tree);
 	}
 
 	internal static unsafe void FreeBuffer(std.oh* owner)
@@ -654,19 +654,19 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
 	internal static unsafe std.oi* Find(std.oj* tree, std.oi* result, std.at* _Keyval)
 	{
-		*(int*)result = evd(tree, _Keyval);
+		*(int*)result = FindNode(tree, _Keyval);
 		return result;
 	}
 
 	internal static unsafe void TidyTree(std.oj* tree)
 	{
-		eve((std.pe*)tree, (std.pl*)tree);
+		EraseTreeAndHead((std.pe*)tree, (std.pl*)tree);
 	}
 
 	internal static unsafe void DeleteChar(std.ol* holder)
@@ -680,7 +680,7 @@ internal partial class Module1
 
 	internal static unsafe void DestroyBuffer(std.om* buffer)
 	{
-		eup(buffer);
+		TidyByteBuffer(buffer);
 	}
 
 	internal static unsafe void FreeBuffer(std.oo* owner)
@@ -688,7 +688,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -707,7 +707,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -716,7 +716,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -733,7 +733,7 @@ internal partial class Module1
 		*(int*)((nint)vector + 4) = 0;
 		*(int*)((nint)vector + 8) = 0;
 		std.ey* rightLast = (std.ey*)((nint)_Right + 4);
-		evh(vector, (uint)(*(int*)rightLast - *(int*)_Right), (byte**)_Right, (byte**)rightLast);
+		ConstructBytes(vector, (uint)(*(int*)rightLast - *(int*)_Right), (byte**)_Right, (byte**)rightLast);
 		return vector;
 	}
 
@@ -750,7 +750,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -759,7 +759,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -768,7 +768,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -777,13 +777,13 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
 	internal static unsafe void DestroyTree(std.pa* tree)
 	{
-		eus(tree);
+		EraseSubtreeAndHead(tree);
 	}
 
 	internal static unsafe void FreeBuffer(Wrappers.CWsaInit* owner)
@@ -791,7 +791,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)owner + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 	}
 
@@ -832,12 +832,12 @@ internal partial class Module1
 		{
 			if (_Newsize > (uint)(*(int*)((nint)vector + 8) - (int)first))
 			{
-				ewt(vector, _Newsize, _Val);
+				ResizeBytesReallocate(vector, _Newsize, _Val);
 			}
 			else
 			{
 				byte* end = (byte*)last;
-				*(int*)((nint)vector + 4) = (int)ekh(end, _Newsize - size, (std.fi*)vector);
+				*(int*)((nint)vector + 4) = (int)ZeroConstructBytes(end, _Newsize - size, (std.fi*)vector);
 			}
 		}
 	}
@@ -869,7 +869,7 @@ internal partial class Module1
 		uint pointer = (uint)(*(int*)holder);
 		if (pointer != 0u)
 		{
-			eup((std.om*)pointer);
+			TidyByteBuffer((std.om*)pointer);
 		}
 	}
 
@@ -877,13 +877,13 @@ internal partial class Module1
 	{
 		if (_Count > 107374182u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint size = _Count * 40u;
 		void* result;
 		if (size >= 4096u)
 		{
-			result = emh(size);
+			result = AllocateLargeBlock(size);
 		}
 		else if (size != 0u)
 		{
@@ -900,13 +900,13 @@ internal partial class Module1
 	{
 		if (_Count > 82595524u)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint size = _Count * 52u;
 		void* result;
 		if (size >= 4096u)
 		{
-			result = emh(size);
+			result = AllocateLargeBlock(size);
 		}
 		else if (size != 0u)
 		{
@@ -952,7 +952,7 @@ internal partial class Module1
 		nint capacityEnd = (nint)buffer + 8;
 		if (_Newcapacity >= 4096u)
 		{
-			memory = emh(_Newcapacity);
+			memory = AllocateLargeBlock(_Newcapacity);
 		}
 		else if (_Newcapacity != 0u)
 		{
@@ -998,7 +998,7 @@ internal partial class Module1
 				EraseTree(tree, _Al, (std.pd*)(*(int*)((nint)_Rootnode + 8)));
 				std.pd* node = _Rootnode;
 				_Rootnode = (std.pd*)(*(int*)_Rootnode);
-				exv(_Al, node);
+				FreeKeyedNode(_Al, node);
 			}
 			while (*(sbyte*)((nint)_Rootnode + 13) == 0);
 		}
@@ -1023,7 +1023,7 @@ internal partial class Module1
 		Wrappers.mz.na* data = (Wrappers.mz.na*)(*(int*)holder);
 		if (data != null)
 		{
-			exk(data);
+			DestroyData(data);
 			delete((void*)data, 48u);
 		}
 	}
@@ -1033,7 +1033,7 @@ internal partial class Module1
 		Wrappers.mw.mx* data = (Wrappers.mw.mx*)(*(int*)holder);
 		if (data != null)
 		{
-			exl(data);
+			DestroyData(data);
 			delete((void*)data, 48u);
 		}
 	}
@@ -1105,7 +1105,7 @@ internal partial class Module1
 		uint buffer = (uint)(*(int*)((nint)item + 4));
 		if (buffer != 0u)
 		{
-			ecv(buffer);
+			FreeBlock(buffer);
 		}
 		delete((void*)_Ptr, 40u);
 	}
@@ -1115,7 +1115,7 @@ internal partial class Module1
 		Wrappers.nk.nl* data = (Wrappers.nk.nl*)(*(int*)holder);
 		if (data != null)
 		{
-			eyd(data);
+			DestroyData(data);
 			delete((void*)data, 48u);
 		}
 	}
@@ -1138,7 +1138,7 @@ internal partial class Module1
 
 	internal static unsafe void RegisterAtExit()
 	{
-		_atexit_m((delegate*<void>)(&eyq));
+		_atexit_m((delegate*<void>)(&DestroyNilStringData));
 	}
 
 	internal static unsafe ATL.CNilStringData* InitNilStringData(ATL.CNilStringData* data)

@@ -38,7 +38,7 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>Stands in for oleaut32's SysFreeString.</summary>
-	internal static void ffq(uint bstrString)
+	internal static void SysFreeString(uint bstrString)
 	{
 		Marshal.FreeBSTR(new IntPtr((int)bstrString));
 	}

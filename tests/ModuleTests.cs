@@ -32,12 +32,12 @@ namespace Brarovo.NativeInterop.Tests
 		public void LoadingTheModuleStartsIt()
 		{
 			Assert.True(Module1.IsInitialized());
-			Assert.Equal(1, Module1.eav);
-			void** begin = Decode(Module1.ebo);
-			Assert.Equal(2, Decode(Module1.ebs) - begin);
+			Assert.Equal(1, Module1.LoadCount);
+			void** begin = Decode(Module1.__onexitbegin_m);
+			Assert.Equal(2, Decode(Module1.__onexitend_m) - begin);
 			Module1.PushFacetNode(null);
 			((delegate*<void>)begin[0])();
-			Assert.True(Module1.ebn == null);
+			Assert.True(Module1.FacetList == null);
 		}
 
 		[Fact]
@@ -58,14 +58,14 @@ namespace Brarovo.NativeInterop.Tests
 			{
 				Assert.Equal("The C++ module failed to load during registration for the unload events.\n", e.Message);
 				Assert.IsType<NullReferenceException>(e.InnerException);
-				Assert.Equal(1, Module1.eav);
+				Assert.Equal(1, Module1.LoadCount);
 				Assert.True(Module1.__onexitbegin_app_domain == null);
 			}
 			finally
 			{
 				Module1.FreeLanguageSupportHandle(&support);
 				ModuleUninitializer._ModuleUninitializer = uninitializer;
-				Module1.SecondaryCount = 1;
+				Module1.DomainInitialized = 1;
 				Module1.__onexitbegin_app_domain = appBegin;
 				Module1.__onexitend_app_domain = appEnd;
 				Module1.__exit_list_size_app_domain = appSize;
@@ -79,14 +79,14 @@ namespace Brarovo.NativeInterop.Tests
 			uint appSize = Module1.__exit_list_size_app_domain;
 			Module1._initatexit_app_domain();
 			AddAppExit((void*)(delegate*<void>)&Fails);
-			System.Threading.Interlocked.Increment(ref Module1.eav);
+			System.Threading.Interlocked.Increment(ref Module1.LoadCount);
 			Exception cause = new Exception("load step failed");
 			try
 			{
 				ModuleLoadExceptionHandlerException e = Assert.Throws<ModuleLoadExceptionHandlerException>(() => Module1.CleanupAfterFailure(null, cause));
 				Assert.Same(cause, e.InnerException);
 				Assert.Equal("exit failed", e.NestedException.Message);
-				Assert.Equal(1, Module1.eav);
+				Assert.Equal(1, Module1.LoadCount);
 			}
 			finally
 			{
@@ -99,19 +99,19 @@ namespace Brarovo.NativeInterop.Tests
 		[Fact]
 		public void ProcessExitRunsTheExitListsOnce()
 		{
-			void** begin = Module1.ebo, end = Module1.ebs, appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
-			uint size = Module1.ebp, appSize = Module1.__exit_list_size_app_domain;
+			void** begin = Module1.__onexitbegin_m, end = Module1.__onexitend_m, appBegin = Module1.__onexitbegin_app_domain, appEnd = Module1.__onexitend_app_domain;
+			uint size = Module1.__exit_list_size, appSize = Module1.__exit_list_size_app_domain;
 			calls.Clear();
 			try
 			{
-				Module1.SecondaryCount = 0;
+				Module1.DomainInitialized = 0;
 				Module1.OnProcessExit(null, EventArgs.Empty);
-				Assert.Equal(1, Module1.eav);
-				Module1.SecondaryCount = 1;
+				Assert.Equal(1, Module1.LoadCount);
+				Module1.DomainInitialized = 1;
 				Module1._initatexit_m();
 				Module1._atexit_m(&First);
 				Module1._atexit_m(&Second);
-				Module1._atexit_m(&Module1.gjx);
+				Module1._atexit_m(&Module1.TidyFacetList);
 				Module1.PushFacetNode(null);
 				Module1.PushFacetNode(null);
 				Module1._initatexit_app_domain();
@@ -119,19 +119,19 @@ namespace Brarovo.NativeInterop.Tests
 				Module1.OnProcessExit(null, EventArgs.Empty);
 				Module1.OnProcessExit(null, EventArgs.Empty);
 				Assert.Equal(new[] { "app", "second", "first" }, calls);
-				Assert.Equal(0, Module1.eav);
-				Assert.True(Module1.ebn == null && Module1.ebo == null && Module1.__onexitbegin_app_domain == null);
-				Assert.False(Module1.eau || Module1.ebb);
+				Assert.Equal(0, Module1.LoadCount);
+				Assert.True(Module1.FacetList == null && Module1.__onexitbegin_m == null && Module1.__onexitbegin_app_domain == null);
+				Assert.False(Module1.IsProcessInitialized || Module1.IsNativeInitialized);
 			}
 			finally
 			{
-				Module1.eav = 1;
-				Module1.PrimaryCount = 0;
-				Module1.SecondaryCount = 1;
-				Module1.eau = Module1.ebb = true;
-				Module1.ebo = begin;
-				Module1.ebs = end;
-				Module1.ebp = size;
+				Module1.LoadCount = 1;
+				Module1.DomainUninitialized = 0;
+				Module1.DomainInitialized = 1;
+				Module1.IsProcessInitialized = Module1.IsNativeInitialized = true;
+				Module1.__onexitbegin_m = begin;
+				Module1.__onexitend_m = end;
+				Module1.__exit_list_size = size;
 				Module1.__onexitbegin_app_domain = appBegin;
 				Module1.__onexitend_app_domain = appEnd;
 				Module1.__exit_list_size_app_domain = appSize;
@@ -161,10 +161,10 @@ namespace Brarovo.NativeInterop.Tests
 		[Fact]
 		public void TheScopeCountCreatesAndFreesTheLock()
 		{
-			void* pointer = Module1.ContextPointer;
-			int flag = Module1.ContextFlag;
-			Module1.ContextPointer = null;
-			Module1.ContextFlag = 0;
+			void* pointer = Module1.LockObjectHandle;
+			int flag = Module1.LockScopeCount;
+			Module1.LockObjectHandle = null;
+			Module1.LockScopeCount = 0;
 			try
 			{
 				Assert.False(Module1.TryLockStoredValue());
@@ -172,12 +172,12 @@ namespace Brarovo.NativeInterop.Tests
 				Module1.IncrementScopeCount();
 				Assert.True(Module1.TryLockStoredValue() && Module1.TryUnlockStoredValue());
 				Module1.DecrementScopeCount();
-				Assert.True(Module1.ContextPointer == null);
+				Assert.True(Module1.LockObjectHandle == null);
 			}
 			finally
 			{
-				Module1.ContextPointer = pointer;
-				Module1.ContextFlag = flag;
+				Module1.LockObjectHandle = pointer;
+				Module1.LockScopeCount = flag;
 			}
 		}
 
@@ -185,9 +185,9 @@ namespace Brarovo.NativeInterop.Tests
 		public void StartupQueriesAnswerFromTheModuleState()
 		{
 			Assert.False(Module1.IsNativeStartupPending());
-			Module1.eau = false;
+			Module1.IsProcessInitialized = false;
 			Assert.True(Module1.IsNativeStartupPending());
-			Module1.eau = true;
+			Module1.IsProcessInitialized = true;
 			Assert.False(Module1.__scrt_is_safe_for_managed_code());
 			Module1.__scrt_native_dllmain_reason = 2;
 			Assert.True(Module1.__scrt_is_safe_for_managed_code());

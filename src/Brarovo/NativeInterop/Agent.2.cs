@@ -11,7 +11,7 @@ internal unsafe partial class Module1
 	/// Sets the target of the callback block's handle slot, like SetVideoAgent.
 	/// </summary>
 	[SecurityCritical]
-	internal static CallbackHandle* eci(CallbackHandle* handle, Brarovo.NativeInterop.AgentCallback callback)
+	internal static CallbackHandle* SetAgentCallback(CallbackHandle* handle, Brarovo.NativeInterop.AgentCallback callback)
 	{
 		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)handle);
 		gCHandle.Target = callback;
@@ -22,7 +22,7 @@ internal unsafe partial class Module1
 	/// Asks the engine held in the agent's first word to stop.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal static void gky(CInteropAgent* agent)
+	internal static void ShutdownAgent(CInteropAgent* agent)
 	{
 		((AgentEngine)((GCHandle)new IntPtr(*(int*)agent)).Target).Stop();
 	}
@@ -31,7 +31,7 @@ internal unsafe partial class Module1
 	/// Releases the engine handle held in the agent's first word.
 	/// </summary>
 	[SecurityCritical]
-	internal static void gku(CInteropAgent* agent)
+	internal static void DestroyAgent(CInteropAgent* agent)
 	{
 		((GCHandle)new IntPtr(*(int*)agent)).Free();
 		*(int*)agent = 0;
@@ -88,7 +88,7 @@ namespace Brarovo.NativeInterop
 		/// <summary>
 		/// Releases a started agent, then frees the callback slot and block.
 		/// </summary>
-		private unsafe void gqo()
+		private unsafe void ReleaseAndFreeCallback()
 		{
 			if (IsStarted())
 			{

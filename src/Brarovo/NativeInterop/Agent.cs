@@ -4,7 +4,7 @@
  * GCHandle value in a word-sized slot. The Alloc, Set, Resolve/Read and Free helpers for each
  * managed type create that handle, fill it, read it and release it, so Alloc must come first and
  * Free zeroes the slot. The vector helpers grow and fill native arrays of 48-byte records. Module
- * loading counts live loads in eav and undoes the count on failure or process exit, while the
+ * loading counts live loads in LoadCount and undoes the count on failure or process exit, while the
  * exit-list helpers keep an encoded, growable array of function pointers guarded by a shared lock
  * object.
  */
@@ -110,7 +110,7 @@ internal unsafe partial class Module1
 	}
 	internal static unsafe void ClearVectorStorage(CppResultVector* vector)
 	{
-		ggh(vector);
+		TidyResultVector(vector);
 	}
 	internal static unsafe CppVectorIterator* SetIteratorPointer(CppVectorIterator* iterator, SendPluItem* _Parg, _Container_base0* _Pvector)
 	{
@@ -119,20 +119,21 @@ internal unsafe partial class Module1
 	}
 	/// <summary>
 	/// The vector is three pointers: begin at offset 0, last at offset 4 and end of storage at
-	/// offset 8. When last differs from end there is spare room, so ggq builds the copy at last and
-	/// last moves forward by one 48-byte record; otherwise ggl handles the insertion at last.
+	/// offset 8. When last differs from end there is spare room, so CopyPluItemResult builds the copy at
+	/// last and last moves forward by one 48-byte record; otherwise EmplacePluItemResultReallocate
+	/// handles the insertion at last.
 	/// </summary>
 	internal static unsafe SendPluItemResult* AppendPluItemResult(CppResultVector* vector, SendPluItemResult* item)
 	{
 		if (*(int*)((nint)vector + (nint)4) != *(int*)((nint)vector + (nint)8))
 		{
 			SendPluItemResult** last = (SendPluItemResult**)((nint)vector + (nint)4);
-			ggq(*last, item);
+			CopyPluItemResult(*last, item);
 			SendPluItemResult* result = *last;
 			*(int*)last = (int)result + 48;
 			return result;
 		}
-		return ggl(vector, *(SendPluItemResult**)((nint)vector + (nint)4), item);
+		return EmplacePluItemResultReallocate(vector, *(SendPluItemResult**)((nint)vector + (nint)4), item);
 	}
 	/// <summary>
 	/// Capacity grows by half of itself, so 10 records become 15, but a _Newsize of 20 wins and
@@ -155,18 +156,18 @@ internal unsafe partial class Module1
 	}
 	internal static unsafe SendPluItemResult* AllocPluItemResults(CppResultBuffer* buffer, uint _Count)
 	{
-		// Counts above 89478485 go to ect before the size is computed. Requests of 4096 bytes or
-		// more use emh and smaller ones use @new: 100 records need 4800 bytes and take the emh
-		// path, and a zero count returns null without allocating.
+		// Counts above 89478485 go to ThrowLengthError before the size is computed. Requests of 4096
+		// bytes or more use AllocateLargeBlock and smaller ones use @new: 100 records need 4800 bytes
+		// and take the AllocateLargeBlock path, and a zero count returns null without allocating.
 		if (_Count > 89478485)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint size = _Count * 48;
 		void* result;
 		if (size >= 4096)
 		{
-			result = emh(size);
+			result = AllocateLargeBlock(size);
 		}
 		else if (size != 0)
 		{
@@ -179,14 +180,14 @@ internal unsafe partial class Module1
 		return (SendPluItemResult*)result;
 	}
 	/// <summary>
-	/// Reads a weight from the NciEcr driver using timeStableInMs and calls ggw on the wrapper. It
+	/// Reads a weight from the NciEcr driver using timeStableInMs and calls EndWeightRead on the wrapper. It
 	/// then fills the caller's record with Weight as a double at offset 0, and State and Unit as
 	/// 32-bit integers at offsets 8 and 12.
 	/// </summary>
 	internal static unsafe WeightingResult* GetNciWeight(NciEcrUnmanagedWrapper* wrapper, WeightingResult* result, int timeStableInMs)
 	{
 		ManagedWeightingResult weight = ResolveNciEcrDriver((NciEcrHandle*)wrapper).GetWeight(timeStableInMs);
-		ggw(wrapper);
+		EndWeightRead(wrapper);
 		*(double*)result = weight.Weight;
 		*(int*)((nint)result + (nint)8) = (int)weight.State;
 		*(int*)((nint)result + (nint)12) = (int)weight.Unit;
@@ -282,16 +283,17 @@ internal unsafe partial class Module1
 		return handle;
 	}
 	/// <summary>
-	/// Uses the same three-pointer layout as the result vector: with room left gia appends in
-	/// place, otherwise gib inserts at last.
+	/// Uses the same three-pointer layout as the result vector: with room left
+	/// EmplaceVideoDeviceInfoWithRoom appends in place, otherwise EmplaceVideoDeviceInfoReallocate
+	/// inserts at last.
 	/// </summary>
 	internal static unsafe VideoDeviceInfoNet* AppendVideoDeviceInfo(CppVideoInfoVector* vector, VideoDeviceInfoNet* info)
 	{
 		if (*(int*)((nint)vector + (nint)4) != *(int*)((nint)vector + (nint)8))
 		{
-			return gia(vector, info);
+			return EmplaceVideoDeviceInfoWithRoom(vector, info);
 		}
-		return gib(vector, *(VideoDeviceInfoNet**)((nint)vector + (nint)4), info);
+		return EmplaceVideoDeviceInfoReallocate(vector, *(VideoDeviceInfoNet**)((nint)vector + (nint)4), info);
 	}
 	/// <summary>
 	/// Applies the same rule as GetGrowthCapacity to the video info vector: growth by half, capped
@@ -318,13 +320,13 @@ internal unsafe partial class Module1
 	{
 		if (_Count > 89478485)
 		{
-			ect();
+			ThrowLengthError();
 		}
 		uint size = _Count * 48;
 		void* result;
 		if (size >= 4096)
 		{
-			result = emh(size);
+			result = AllocateLargeBlock(size);
 		}
 		else if (size != 0)
 		{
@@ -389,60 +391,61 @@ internal unsafe partial class Module1
 		return 0;
 	}
 	/// <summary>
-	/// Pending means gir() holds and eau is still false, or gis() holds, ebb is false and native
+	/// Pending means HasPerProcessInitializers() holds and IsProcessInitialized is still false, or
+	/// HasNativeInitializers() holds, IsNativeInitialized is false and native
 	/// startup has not begun.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	[SecuritySafeCritical]
 	internal static bool IsNativeStartupPending()
 	{
-		int pending = ((gir() && !eau) || (gis() && !ebb && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_not_started)) ? 1 : 0;
+		int pending = ((HasPerProcessInitializers() && !IsProcessInitialized) || (HasNativeInitializers() && !IsNativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_not_started)) ? 1 : 0;
 		return (byte)pending != 0;
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitialized()
 	{
-		return eas;
+		return IsModuleInitialized;
 	}
 	/// <summary>
 	/// Each reset helper puts one shared counter or progress field back to its starting value.
 	/// </summary>
-	internal static void ResetWaitState()
+	internal static void ResetDomainInitialized()
 	{
-		SecondaryCount = 0;
+		DomainInitialized = 0;
 	}
-	internal static void ResetExitGuard()
+	internal static void ResetDomainUninitialized()
 	{
-		PrimaryCount = 0;
+		DomainUninitialized = 0;
 	}
-	internal static void ClearStartupFlag()
+	internal static void ClearShutdownPending()
 	{
 		IsShutdownPending = false;
 	}
-	internal static void ResetProgressB()
+	internal static void ResetAppDomainProgress()
 	{
-		FinalProgress = Progress.NotStarted;
+		AppDomainProgress = Progress.NotStarted;
 	}
-	internal static void ResetProgressX()
+	internal static void ResetProcessProgress()
 	{
-		TertiaryProgress = Progress.NotStarted;
+		ProcessProgress = Progress.NotStarted;
 	}
-	internal static void ResetProgressO()
+	internal static void ResetVtableProgress()
 	{
-		PrimaryProgress = Progress.NotStarted;
+		VtableProgress = Progress.NotStarted;
 	}
-	internal static void ResetProgressR()
+	internal static void ResetNativeProgress()
 	{
-		SecondaryProgress = Progress.NotStarted;
+		NativeProgress = Progress.NotStarted;
 	}
 	/// <summary>
-	/// The handle holds the default-appdomain failure text while giv runs.
+	/// The handle holds the default-appdomain failure text while InitializeNativeAndProcess runs.
 	/// </summary>
 	[SecuritySafeCritical]
 	internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* support)
 	{
 		SetLoadErrorMessage((LoadErrorHandle*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		giv();
+		InitializeNativeAndProcess();
 	}
 	[SecurityCritical]
 	internal static void InvokeAppExitCallback()
@@ -450,40 +453,41 @@ internal unsafe partial class Module1
 		_app_exit_callback();
 	}
 	/// <summary>
-	/// Runs _exit_callback and clears eau. Only when eay is set does it call _cexit, return native
-	/// startup to not-started and clear eay. ebb is cleared in every case.
+	/// Runs _exit_callback and clears IsProcessInitialized. Only when IsNativeRuntimeStarted is set
+	/// does it call _cexit, return native startup to not-started and clear IsNativeRuntimeStarted.
+	/// IsNativeInitialized is cleared in every case.
 	/// </summary>
 	[SecurityCritical]
 	internal static unsafe int RunExitCallbacks(void* cookie)
 	{
 		_exit_callback();
-		eau = false;
-		if (eay)
+		IsProcessInitialized = false;
+		if (IsNativeRuntimeStarted)
 		{
 			_cexit();
 			__scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_not_started;
-			eay = false;
+			IsNativeRuntimeStarted = false;
 		}
-		ebb = false;
+		IsNativeInitialized = false;
 		return 0;
 	}
 	/// <summary>
-	/// Acts only if SecondaryCount is non-zero. Interlocked.Exchange lets just the first caller
-	/// that sees PrimaryCount at 0 proceed. That caller drops eav and runs the app exit callback,
-	/// and gjm runs only when this was the last load.
+	/// Acts only if DomainInitialized is non-zero. Interlocked.Exchange lets just the first caller
+	/// that sees DomainUninitialized at 0 proceed. That caller drops LoadCount and runs the app exit callback,
+	/// and UninitializeDefaultDomain runs only when this was the last load.
 	/// </summary>
 	[SecurityCritical]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[PrePrepareMethod]
 	internal static void OnProcessExit(object sender, EventArgs e)
 	{
-		if (SecondaryCount != 0 && Interlocked.Exchange(ref PrimaryCount, 1) == 0)
+		if (DomainInitialized != 0 && Interlocked.Exchange(ref DomainUninitialized, 1) == 0)
 		{
-			bool isLast = Interlocked.Decrement(ref eav) == 0;
+			bool isLast = Interlocked.Decrement(ref LoadCount) == 0;
 			InvokeAppExitCallback();
 			if (isLast)
 			{
-				gjm();
+				UninitializeDefaultDomain();
 			}
 		}
 	}
@@ -498,11 +502,11 @@ internal unsafe partial class Module1
 	{
 		try
 		{
-			bool isLast = Interlocked.Decrement(ref eav) == 0;
+			bool isLast = Interlocked.Decrement(ref LoadCount) == 0;
 			InvokeAppExitCallback();
 			if (isLast)
 			{
-				gjm();
+				UninitializeDefaultDomain();
 			}
 		}
 		catch (Exception nestedException)
@@ -548,10 +552,10 @@ internal unsafe partial class Module1
 			}
 			finally
 			{
-				Interlocked.Increment(ref eav);
+				Interlocked.Increment(ref LoadCount);
 				incremented = true;
 			}
-			gjj(support);
+			InitializeModule(support);
 		}
 		catch (Exception ex)
 		{
@@ -603,10 +607,10 @@ internal unsafe partial class Module1
 	}
 	internal static unsafe void RegisterExitCallback()
 	{
-		_atexit_m((delegate*<void>)(&gjx));
+		_atexit_m((delegate*<void>)(&TidyFacetList));
 	}
 	/// <summary>
-	/// Pushes _This onto the list headed by ebn. Each 8-byte node holds the previous head in its
+	/// Pushes _This onto the list headed by FacetList. Each 8-byte node holds the previous head in its
 	/// first word and _This in its second, and the new node becomes the head. The finally deletes
 	/// the node if filling it throws.
 	/// </summary>
@@ -619,7 +623,7 @@ internal unsafe partial class Module1
 		{
 			if (ptr != null)
 			{
-				*(int*)ptr = (int)ebn;
+				*(int*)ptr = (int)FacetList;
 				*(int*)((nint)ptr + (nint)4) = (int)_This;
 				result = ptr;
 			}
@@ -636,7 +640,7 @@ internal unsafe partial class Module1
 				delete(ptr, 8u);
 			}
 		}
-		ebn = result;
+		FacetList = result;
 	}
 	/// <summary>
 	/// Records whose first word is not the expected code return 0 and are left to other handlers. A
@@ -662,9 +666,9 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe ValueType GetStoredValue()
 	{
-		if (ContextPointer != null)
+		if (LockObjectHandle != null)
 		{
-			return (ValueType)GCHandle.FromIntPtr(new IntPtr(ContextPointer));
+			return (ValueType)GCHandle.FromIntPtr(new IntPtr(LockObjectHandle));
 		}
 		return null;
 	}
@@ -672,22 +676,22 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe void SetStoredValue(object value)
 	{
-		ContextPointer = null;
-		gkc(value);
+		LockObjectHandle = null;
+		SetLockObject(value);
 	}
 	/// <summary>
-	/// Lock handling and scope counting both depend on gkd returning an object.
+	/// Lock handling and scope counting both depend on GetLockObject returning an object.
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasStoredValue()
 	{
-		int present = ((gkd() == null) ? 0 : 1);
+		int present = ((GetLockObject() == null) ? 0 : 1);
 		return (byte)present != 0;
 	}
 	/// <summary>
-	/// On the first call, when nothing is stored, a new lock object is stored and ContextFlag
+	/// On the first call, when nothing is stored, a new lock object is stored and LockScopeCount
 	/// restarts at 0; each call then adds one, so the first caller leaves it at 1.
 	/// </summary>
 	[SecurityCritical]
@@ -697,37 +701,37 @@ internal unsafe partial class Module1
 		if (!HasStoredValue())
 		{
 			SetStoredValue(new object());
-			ContextFlag = 0;
+			LockScopeCount = 0;
 		}
-		ContextFlag = ContextFlag + 1;
+		LockScopeCount = LockScopeCount + 1;
 	}
 	/// <summary>
-	/// Pairs with IncrementScopeCount; gke runs when the count returns to 0.
+	/// Pairs with IncrementScopeCount; FreeLockObject runs when the count returns to 0.
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal static void DecrementScopeCount()
 	{
-		ContextFlag = ContextFlag - 1;
-		if (ContextFlag == 0)
+		LockScopeCount = LockScopeCount - 1;
+		if (LockScopeCount == 0)
 		{
-			gke();
+			FreeLockObject();
 		}
 	}
 	/// <summary>
-	/// Uses gkd's object as a Monitor, so Exit must run on the thread that entered.
+	/// Uses GetLockObject's object as a Monitor, so Exit must run on the thread that entered.
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal static void LockStoredValue()
 	{
-		Monitor.Enter(gkd());
+		Monitor.Enter(GetLockObject());
 	}
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal static void UnlockStoredValue()
 	{
-		Monitor.Exit(gkd());
+		Monitor.Exit(GetLockObject());
 	}
 	/// <summary>
 	/// These variants lock or unlock only when the object exists, and report whether they did.
@@ -870,9 +874,9 @@ internal unsafe partial class Module1
 		if (EnsureStoredValue())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			ebo = (void**)EncodePointer((void*)intPtr);
-			ebs = ebo;
-			ebp = 32u;
+			__onexitbegin_m = (void**)EncodePointer((void*)intPtr);
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32u;
 			result = 1;
 		}
 		return result;
@@ -927,7 +931,7 @@ namespace Brarovo.NativeInterop
 		private string m_rootFolder;
 		private Guid m_agentId;
 		/// <summary>
-		/// Release shuts the native agent down with gky, joins the thread, then destroys and
+		/// Release shuts the native agent down with ShutdownAgent, joins the thread, then destroys and
 		/// deletes the agent.
 		/// </summary>
 		private unsafe NativeInteropImpl.CInteropAgent* m_pAgent;
@@ -956,7 +960,7 @@ namespace Brarovo.NativeInterop
 
 		/// <summary>
 		/// Unlike the other setters, this one works at any time. It stores value and also writes it
-		/// through eci into the native callback at offset 8. KeepAlive keeps this object alive
+		/// through SetAgentCallback into the native callback at offset 8. KeepAlive keeps this object alive
 		/// until that write is done.
 		/// </summary>
 		public unsafe AgentCallback Callback
@@ -964,7 +968,7 @@ namespace Brarovo.NativeInterop
 			set
 			{
 				m_callback = value;
-				Module1.eci((CallbackHandle*)((nint)m_pCallback + 8), value);
+				Module1.SetAgentCallback((CallbackHandle*)((nint)m_pCallback + 8), value);
 				GC.KeepAlive(this);
 			}
 		}
@@ -1029,7 +1033,7 @@ namespace Brarovo.NativeInterop
 			NativeInteropImpl.CInteropAgent* agent = m_pAgent;
 			if (agent != null)
 			{
-				Module1.gky(agent);
+				Module1.ShutdownAgent(agent);
 				Thread thread = m_thread;
 				if (thread != null)
 				{
@@ -1039,7 +1043,7 @@ namespace Brarovo.NativeInterop
 				NativeInteropImpl.CInteropAgent* current = m_pAgent;
 				if (current != null)
 				{
-					Module1.gku(current);
+					Module1.DestroyAgent(current);
 					Module1.delete(current, 8u);
 				}
 				m_pAgent = null;
@@ -1049,7 +1053,7 @@ namespace Brarovo.NativeInterop
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			gqo();
+			ReleaseAndFreeCallback();
 		}
 
 		/// <summary>
