@@ -211,7 +211,7 @@ internal partial class Module1
 
 	internal static unsafe char* MoveBackward(char* _First, char* _Last, char* _Dest)
 	{
-		uint length = (uint)(int)((nint)_Last - (nint)_First);
+		uint length = (uint)((nint)_Last - (nint)_First);
 		return (char*)memmove((void*)((nint)_Dest - (int)length), (void*)_First, length);
 	}
 

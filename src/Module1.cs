@@ -424,7 +424,7 @@ internal partial class Module1
 
 	internal static unsafe char* Copy(char* _First, char* _Last, char* _Dest)
 	{
-		uint length = (uint)(int)((nint)_Last - (nint)_First);
+		uint length = (uint)((nint)_Last - (nint)_First);
 		memmove((void*)_Dest, (void*)_First, length);
 		return (char*)((int)length + (nint)_Dest);
 	}
@@ -463,7 +463,7 @@ internal partial class Module1
 
 	internal static unsafe char** Copy(char** _First, char** _Last, char** _Dest)
 	{
-		uint length = (uint)(int)((nint)_Last - (nint)_First);
+		uint length = (uint)((nint)_Last - (nint)_First);
 		memmove((void*)_Dest, (void*)_First, length);
 		return (char**)((int)length + (nint)_Dest);
 	}
@@ -969,7 +969,7 @@ internal partial class Module1
 
 	internal static unsafe byte* Copy(byte* _First, byte* _Last, byte* _Dest)
 	{
-		uint length = (uint)(int)((nint)_Last - (nint)_First);
+		uint length = (uint)((nint)_Last - (nint)_First);
 		memmove((void*)_Dest, (void*)_First, length);
 		return (byte*)((int)length + (nint)_Dest);
 	}
@@ -1087,13 +1087,13 @@ internal partial class Module1
 
 	internal static unsafe byte* CopyBackward(byte* _First, byte* _Last, byte* _Dest)
 	{
-		uint length = (uint)(int)((nint)_Last - (nint)_First);
+		uint length = (uint)((nint)_Last - (nint)_First);
 		return (byte*)memmove((void*)((nint)_Dest - (int)length), (void*)_First, length);
 	}
 
 	internal static unsafe byte* CopyForward(byte* _First, byte* _Last, byte* _Dest)
 	{
-		uint length = (uint)(int)((nint)_Last - (nint)_First);
+		uint length = (uint)((nint)_Last - (nint)_First);
 		memmove((void*)_Dest, (void*)_First, length);
 		return (byte*)((int)length + (nint)_Dest);
 	}

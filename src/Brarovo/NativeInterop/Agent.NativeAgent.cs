@@ -13,8 +13,8 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal static CallbackHandle* SetAgentCallback(CallbackHandle* handle, Brarovo.NativeInterop.AgentCallback callback)
 	{
-		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)handle);
-		gCHandle.Target = callback;
+		GCHandle gcHandle = (GCHandle)new IntPtr(*(int*)handle);
+		gcHandle.Target = callback;
 		return handle;
 	}
 

@@ -36,12 +36,12 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool InitializeMassaVpm(MassaVpmUnmanagedWrapper* wrapper, CppString* address, int remoteTcpPort, int localUdpPort, int remoteUdpPort, int portTimeoutInMs, double priceFactor)
 	{
-		*(double*)((nint)wrapper + (nint)8) = priceFactor;
+		*(double*)((nint)wrapper + 8) = priceFactor;
 		// The characters sit inside the string object itself unless the value at offset 20 is
 		// above 7, in which case the first word points to them; a value of 7 keeps the text
 		// inline, and 8 or more switches to the pointer.
 		char* text = (char*)address;
-		if ((uint)(*(int*)((nint)address + (nint)20)) > 7u)
+		if ((uint)(*(int*)((nint)address + 20)) > 7u)
 		{
 			text = *(char**)address;
 		}
@@ -55,9 +55,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static unsafe Guid UnmanagedGuidToGuid(_GUID* guid)
 	{
-		Guid result = default(Guid);
-		result = new Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + (nint)4), *(ushort*)((nint)guid + (nint)6), *(byte*)((nint)guid + (nint)8), *(byte*)((nint)guid + (nint)9), *(byte*)((nint)guid + (nint)10), *(byte*)((nint)guid + (nint)11), *(byte*)((nint)guid + (nint)12), *(byte*)((nint)guid + (nint)13), *(byte*)((nint)guid + (nint)14), *(byte*)((nint)guid + (nint)15));
-		return result;
+		return new Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
 	}
 	/// <summary>
 	/// Converts the 32-bit value in the handle's first word back to a GCHandle and casts its
@@ -82,8 +80,8 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe MassaVpmHandle* SetMassaVpmDriver(MassaVpmHandle* handle, MassaVpmDriver driver)
 	{
-		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)handle);
-		gCHandle.Target = driver;
+		GCHandle gcHandle = (GCHandle)new IntPtr(*(int*)handle);
+		gcHandle.Target = driver;
 		return handle;
 	}
 	/// <summary>
@@ -125,15 +123,15 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static unsafe SendPluItemResult* AppendPluItemResult(CppResultVector* vector, SendPluItemResult* item)
 	{
-		if (*(int*)((nint)vector + (nint)4) != *(int*)((nint)vector + (nint)8))
+		if (*(int*)((nint)vector + 4) != *(int*)((nint)vector + 8))
 		{
-			SendPluItemResult** last = (SendPluItemResult**)((nint)vector + (nint)4);
+			SendPluItemResult** last = (SendPluItemResult**)((nint)vector + 4);
 			CopyPluItemResult(*last, item);
 			SendPluItemResult* result = *last;
 			*(int*)last = (int)result + 48;
 			return result;
 		}
-		return EmplacePluItemResultReallocate(vector, *(SendPluItemResult**)((nint)vector + (nint)4), item);
+		return EmplacePluItemResultReallocate(vector, *(SendPluItemResult**)((nint)vector + 4), item);
 	}
 	/// <summary>
 	/// Capacity grows by half of itself, so 10 records become 15, but a _Newsize of 20 wins and
@@ -142,7 +140,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static unsafe uint GetGrowthCapacity(CppResultVector* vector, uint _Newsize)
 	{
-		uint capacity = (uint)((*(int*)((nint)vector + (nint)8) - *(int*)vector) / 48);
+		uint capacity = (uint)((*(int*)((nint)vector + 8) - *(int*)vector) / 48);
 		if (capacity > 89478485 - (capacity >> 1))
 		{
 			return 89478485u;
@@ -189,8 +187,8 @@ internal unsafe partial class Module1
 		ManagedWeightingResult weight = ResolveNciEcrDriver((NciEcrHandle*)wrapper).GetWeight(timeStableInMs);
 		EndWeightRead(wrapper);
 		*(double*)result = weight.Weight;
-		*(int*)((nint)result + (nint)8) = (int)weight.State;
-		*(int*)((nint)result + (nint)12) = (int)weight.Unit;
+		*(int*)((nint)result + 8) = (int)weight.State;
+		*(int*)((nint)result + 12) = (int)weight.Unit;
 		return result;
 	}
 	/// <summary>
@@ -210,8 +208,8 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe NciEcrHandle* SetNciEcrDriver(NciEcrHandle* handle, NciEcrDriver driver)
 	{
-		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)handle);
-		gCHandle.Target = driver;
+		GCHandle gcHandle = (GCHandle)new IntPtr(*(int*)handle);
+		gcHandle.Target = driver;
 		return handle;
 	}
 	[SecurityCritical]
@@ -264,8 +262,8 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe VideoAgentHandle* SetVideoAgent(VideoAgentHandle* handle, VideoAgent agent)
 	{
-		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)handle);
-		gCHandle.Target = agent;
+		GCHandle gcHandle = (GCHandle)new IntPtr(*(int*)handle);
+		gcHandle.Target = agent;
 		return handle;
 	}
 	[SecurityCritical]
@@ -289,11 +287,11 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static unsafe VideoDeviceInfoNet* AppendVideoDeviceInfo(CppVideoInfoVector* vector, VideoDeviceInfoNet* info)
 	{
-		if (*(int*)((nint)vector + (nint)4) != *(int*)((nint)vector + (nint)8))
+		if (*(int*)((nint)vector + 4) != *(int*)((nint)vector + 8))
 		{
 			return EmplaceVideoDeviceInfoWithRoom(vector, info);
 		}
-		return EmplaceVideoDeviceInfoReallocate(vector, *(VideoDeviceInfoNet**)((nint)vector + (nint)4), info);
+		return EmplaceVideoDeviceInfoReallocate(vector, *(VideoDeviceInfoNet**)((nint)vector + 4), info);
 	}
 	/// <summary>
 	/// Applies the same rule as GetGrowthCapacity to the video info vector: growth by half, capped
@@ -301,7 +299,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static unsafe uint GetVideoGrowthCapacity(CppVideoInfoVector* vector, uint _Newsize)
 	{
-		uint capacity = (uint)((*(int*)((nint)vector + (nint)8) - *(int*)vector) / 48);
+		uint capacity = (uint)((*(int*)((nint)vector + 8) - *(int*)vector) / 48);
 		if (capacity > 89478485 - (capacity >> 1))
 		{
 			return 89478485u;
@@ -368,9 +366,7 @@ internal unsafe partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe Guid NativeGuidToGuid(_GUID* guid)
 	{
-		Guid result = default(Guid);
-		result = new Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + (nint)4), *(ushort*)((nint)guid + (nint)6), *(byte*)((nint)guid + (nint)8), *(byte*)((nint)guid + (nint)9), *(byte*)((nint)guid + (nint)10), *(byte*)((nint)guid + (nint)11), *(byte*)((nint)guid + (nint)12), *(byte*)((nint)guid + (nint)13), *(byte*)((nint)guid + (nint)14), *(byte*)((nint)guid + (nint)15));
-		return result;
+		return new Guid((uint)(*(int*)guid), *(ushort*)((nint)guid + 4), *(ushort*)((nint)guid + 6), *(byte*)((nint)guid + 8), *(byte*)((nint)guid + 9), *(byte*)((nint)guid + 10), *(byte*)((nint)guid + 11), *(byte*)((nint)guid + 12), *(byte*)((nint)guid + 13), *(byte*)((nint)guid + 14), *(byte*)((nint)guid + 15));
 	}
 	/// <summary>
 	/// Returns false while __scrt_native_dllmain_reason is 0 or 1, and true for any other value.
@@ -399,8 +395,7 @@ internal unsafe partial class Module1
 	[SecuritySafeCritical]
 	internal static bool IsNativeStartupPending()
 	{
-		int pending = ((HasPerProcessInitializers() && !IsProcessInitialized) || (HasNativeInitializers() && !IsNativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_not_started)) ? 1 : 0;
-		return (byte)pending != 0;
+		return (HasPerProcessInitializers() && !IsProcessInitialized) || (HasNativeInitializers() && !IsNativeInitialized && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_not_started);
 	}
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitialized()
@@ -587,8 +582,8 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe LoadErrorHandle* SetLoadErrorMessage(LoadErrorHandle* handle, string message)
 	{
-		GCHandle gCHandle = (GCHandle)new IntPtr(*(int*)handle);
-		gCHandle.Target = message;
+		GCHandle gcHandle = (GCHandle)new IntPtr(*(int*)handle);
+		gcHandle.Target = message;
 		return handle;
 	}
 	[SecurityCritical]
@@ -624,7 +619,7 @@ internal unsafe partial class Module1
 			if (ptr != null)
 			{
 				*(int*)ptr = (int)FacetList;
-				*(int*)((nint)ptr + (nint)4) = (int)_This;
+				*(int*)((nint)ptr + 4) = (int)_This;
 				result = ptr;
 			}
 			else
@@ -658,7 +653,7 @@ internal unsafe partial class Module1
 			return 0;
 		}
 		*(int*)__current_exception() = (int)ptr;
-		*(int*)__current_exception_context() = *(int*)((nint)pExPtrs + (nint)4);
+		*(int*)__current_exception_context() = *(int*)((nint)pExPtrs + 4);
 		terminate();
 		return 0;
 	}
@@ -687,8 +682,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasStoredValue()
 	{
-		int present = ((GetLockObject() == null) ? 0 : 1);
-		return (byte)present != 0;
+		return GetLockObject() != null;
 	}
 	/// <summary>
 	/// On the first call, when nothing is stored, a new lock object is stored and LockScopeCount
@@ -841,7 +835,7 @@ internal unsafe partial class Module1
 				}
 				*end = (void*)func;
 				// Each entry takes 4 bytes, one 32-bit function pointer.
-				end = (void**)((nint)end + (nint)4);
+				end = (void**)((nint)end + 4);
 				registered = func;
 				*(int*)__ponexitbegin_e = (int)EncodePointer((void*)begin);
 				*(int*)__ponexitend_e = (int)EncodePointer((void*)end);
@@ -873,8 +867,8 @@ internal unsafe partial class Module1
 		int result = 0;
 		if (EnsureStoredValue())
 		{
-			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			__onexitbegin_m = (void**)EncodePointer((void*)intPtr);
+			IntPtr list = Marshal.AllocHGlobal(128);
+			__onexitbegin_m = (void**)EncodePointer((void*)list);
 			__onexitend_m = __onexitbegin_m;
 			__exit_list_size = 32u;
 			result = 1;
@@ -891,8 +885,8 @@ internal unsafe partial class Module1
 	{
 		if (EnsureStoredValue())
 		{
-			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			__onexitbegin_app_domain = (void**)EncodePointer((void*)intPtr);
+			IntPtr list = Marshal.AllocHGlobal(128);
+			__onexitbegin_app_domain = (void**)EncodePointer((void*)list);
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32u;
 		}
