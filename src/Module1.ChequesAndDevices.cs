@@ -510,7 +510,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe PosnetThermalImpl GetPosnetThermal(abt* _this)
+	internal static unsafe PosnetThermalImpl GetPosnetThermal(PosnetThermalHandle* _this)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -519,7 +519,7 @@ internal partial class Module1
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
-	internal static unsafe abt* SetPosnetThermal(abt* _this, PosnetThermalImpl t)
+	internal static unsafe PosnetThermalHandle* SetPosnetThermal(PosnetThermalHandle* _this, PosnetThermalImpl t)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -529,7 +529,7 @@ internal partial class Module1
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
-	internal static unsafe void FreePosnetThermalHandle(abt* _this)
+	internal static unsafe void FreePosnetThermalHandle(PosnetThermalHandle* _this)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -539,7 +539,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical, DebuggerStepThrough]
-	internal static unsafe abt* AllocPosnetThermalHandle(abt* _this)
+	internal static unsafe PosnetThermalHandle* AllocPosnetThermalHandle(PosnetThermalHandle* _this)
 	{
 		IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		*(void**)_this = handle.ToPointer();
@@ -739,11 +739,11 @@ internal partial class Module1
 
 	internal static unsafe void ClosePowerDeviceConnection(PowerDeviceDriverImplClr* _this)
 	{
-		GetPowerDevice((acz*)((nint)_this + 4)).CloseConnect();
+		GetPowerDevice((PowerDeviceHandle*)((nint)_this + 4)).CloseConnect();
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe PowerDevice GetPowerDevice(acz* _this)
+	internal static unsafe PowerDevice GetPowerDevice(PowerDeviceHandle* _this)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -752,7 +752,7 @@ internal partial class Module1
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
-	internal static unsafe acz* SetPowerDevice(acz* _this, PowerDevice t)
+	internal static unsafe PowerDeviceHandle* SetPowerDevice(PowerDeviceHandle* _this, PowerDevice t)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -762,7 +762,7 @@ internal partial class Module1
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
-	internal static unsafe void FreePowerDeviceHandle(acz* _this)
+	internal static unsafe void FreePowerDeviceHandle(PowerDeviceHandle* _this)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -772,7 +772,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough, SecuritySafeCritical]
-	internal static unsafe acz* AllocPowerDeviceHandle(acz* _this)
+	internal static unsafe PowerDeviceHandle* AllocPowerDeviceHandle(PowerDeviceHandle* _this)
 	{
 		IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		*(void**)_this = handle.ToPointer();
@@ -795,7 +795,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe CASScaleDevice GetScaleDevice(adr* _this)
+	internal static unsafe CASScaleDevice GetScaleDevice(ScaleDeviceHandle* _this)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -804,7 +804,7 @@ internal partial class Module1
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
-	internal static unsafe adr* SetScaleDevice(adr* _this, CASScaleDevice t)
+	internal static unsafe ScaleDeviceHandle* SetScaleDevice(ScaleDeviceHandle* _this, CASScaleDevice t)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -814,7 +814,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough, SecurityCritical]
-	internal static unsafe void FreeScaleDeviceHandle(adr* _this)
+	internal static unsafe void FreeScaleDeviceHandle(ScaleDeviceHandle* _this)
 	{
 		IntPtr handle;
 		handle = new IntPtr(*(int*)_this);
@@ -824,7 +824,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough, SecuritySafeCritical]
-	internal static unsafe adr* AllocScaleDeviceHandle(adr* _this)
+	internal static unsafe ScaleDeviceHandle* AllocScaleDeviceHandle(ScaleDeviceHandle* _this)
 	{
 		IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		*(void**)_this = handle.ToPointer();

@@ -16,12 +16,12 @@ internal partial class Module1 {
     internal static unsafe void StopOrderDiffService(CSparkDriver* driver) {
         byte* isStarted = (byte*)driver + 200;
         if (*isStarted != 0) {
-            yt* uploaderRoot = (yt*)((byte*)driver + 224);
+            OrderDiffUploaderHandle* uploaderRoot = (OrderDiffUploaderHandle*)((byte*)driver + 224);
             GetOrderDiffUploader(uploaderRoot).OrderChangedHandler = null;
             GetOrderDiffUploader(uploaderRoot).CheckPrinterAvailableHandler = null;
             GetOrderDiffUploader(uploaderRoot).GetPrinterAvailableDescriptionHandler = null;
             GetOrderDiffUploader(uploaderRoot).CheckSessionIsOpenHandler = null;
-            GetServiceHost((yu*)((byte*)driver + 220)).Close();
+            GetServiceHost((ServiceHostHandle*)((byte*)driver + 220)).Close();
             *isStarted = 0;
         }
     }
@@ -31,20 +31,20 @@ internal partial class Module1 {
     }
 
     [SecuritySafeCritical]
-    internal static unsafe OrderDiffUploaderService GetOrderDiffUploader(yt* root) {
+    internal static unsafe OrderDiffUploaderService GetOrderDiffUploader(OrderDiffUploaderHandle* root) {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)root));
         return (OrderDiffUploaderService)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe OrderDiffUploaderService PeekOrderDiffUploader(yt* root) {
+    internal static unsafe OrderDiffUploaderService PeekOrderDiffUploader(OrderDiffUploaderHandle* root) {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)root));
         return (OrderDiffUploaderService)handle.Target;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe yt* SetOrderDiffUploader(yt* root, OrderDiffUploaderService service) {
+    internal static unsafe OrderDiffUploaderHandle* SetOrderDiffUploader(OrderDiffUploaderHandle* root, OrderDiffUploaderService service) {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)root));
         handle.Target = service;
         return root;
@@ -52,7 +52,7 @@ internal partial class Module1 {
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeOrderDiffUploader(yt* root) {
+    internal static unsafe void FreeOrderDiffUploader(OrderDiffUploaderHandle* root) {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)root));
         handle.Free();
         *(int*)root = 0;
@@ -60,21 +60,21 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe yt* InitOrderDiffUploader(yt* root) {
+    internal static unsafe OrderDiffUploaderHandle* InitOrderDiffUploader(OrderDiffUploaderHandle* root) {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(int*)root = handle.ToInt32();
         return root;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe ServiceHost GetServiceHost(yu* root) {
+    internal static unsafe ServiceHost GetServiceHost(ServiceHostHandle* root) {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)root));
         return (ServiceHost)handle.Target;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe yu* SetServiceHost(yu* root, ServiceHost host) {
+    internal static unsafe ServiceHostHandle* SetServiceHost(ServiceHostHandle* root, ServiceHost host) {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)root));
         handle.Target = host;
         return root;
@@ -82,7 +82,7 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeServiceHost(yu* root) {
+    internal static unsafe void FreeServiceHost(ServiceHostHandle* root) {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(int*)root));
         handle.Free();
         *(int*)root = 0;
@@ -90,7 +90,7 @@ internal partial class Module1 {
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe yu* InitServiceHost(yu* root) {
+    internal static unsafe ServiceHostHandle* InitServiceHost(ServiceHostHandle* root) {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(int*)root = handle.ToInt32();
         return root;

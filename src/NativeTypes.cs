@@ -480,15 +480,15 @@ internal struct EHExceptionRecord { }
 [StructLayout(LayoutKind.Sequential)]
 internal struct CInteropAgentCallback { }
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct yt { }
+internal struct OrderDiffUploaderHandle { }
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct yu { }
+internal struct ServiceHostHandle { }
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct abt { }
+internal struct PosnetThermalHandle { }
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct acz { }
+internal struct PowerDeviceHandle { }
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct adr { }
+internal struct ScaleDeviceHandle { }
 
 namespace g
 {

@@ -57,11 +57,11 @@ namespace Brarovo.NativeInterop.Tests
 				CheckSessionIsOpenHandler = () => true,
 			};
 			ServiceHost host = new ServiceHost(typeof(Service));
-			Module1.SetServiceHost(Module1.InitServiceHost((yu*)(driver + 220)), host);
-			Module1.SetOrderDiffUploader(Module1.InitOrderDiffUploader((yt*)(driver + 224)), service);
+			Module1.SetServiceHost(Module1.InitServiceHost((ServiceHostHandle*)(driver + 220)), host);
+			Module1.SetOrderDiffUploader(Module1.InitOrderDiffUploader((OrderDiffUploaderHandle*)(driver + 224)), service);
 			Module1.StopOrderDiffService((CSparkDriver*)driver);
-			Module1.FreeServiceHost((yu*)(driver + 220));
-			Module1.FreeOrderDiffUploader((yt*)(driver + 224));
+			Module1.FreeServiceHost((ServiceHostHandle*)(driver + 220));
+			Module1.FreeOrderDiffUploader((OrderDiffUploaderHandle*)(driver + 224));
 			bool started = startedFlag != 0;
 			Assert.Equal(0, driver[200]);
 			Assert.Equal(started ? CommunicationState.Closed : CommunicationState.Created, host.State);
@@ -94,17 +94,17 @@ namespace Brarovo.NativeInterop.Tests
 		{
 			byte* driver = stackalloc byte[8];
 			MemoryStream connection = new MemoryStream();
-			Module1.AllocPowerDeviceHandle((acz*)(driver + 4));
-			Module1.SetPowerDevice((acz*)(driver + 4), new PowerDevice(connection));
+			Module1.AllocPowerDeviceHandle((PowerDeviceHandle*)(driver + 4));
+			Module1.SetPowerDevice((PowerDeviceHandle*)(driver + 4), new PowerDevice(connection));
 			Module1.ClosePowerDeviceConnection((PowerDeviceDriverImplClr*)driver);
-			Module1.FreePowerDeviceHandle((acz*)(driver + 4));
+			Module1.FreePowerDeviceHandle((PowerDeviceHandle*)(driver + 4));
 			Assert.False(connection.CanRead);
 		}
 
 		[Fact]
 		public void ThePosnetSlotRoundTripsItsPrinter()
 		{
-			abt* slot = stackalloc abt[1];
+			PosnetThermalHandle* slot = stackalloc PosnetThermalHandle[1];
 			PosnetThermalImpl printer = new PosnetThermalImpl();
 			Module1.SetPosnetThermal(Module1.AllocPosnetThermalHandle(slot), printer);
 			Assert.Same(printer, Module1.GetPosnetThermal(slot));

@@ -113,7 +113,7 @@ namespace Brarovo.NativeInterop.Tests
 		[Fact]
 		public void TheCasHandleRoundTripsItsDevice()
 		{
-			adr* slot = stackalloc adr[1];
+			ScaleDeviceHandle* slot = stackalloc ScaleDeviceHandle[1];
 			CASScaleDevice device = new CASScaleDevice();
 			Module1.AllocScaleDeviceHandle(slot);
 			Module1.SetScaleDevice(slot, device);
