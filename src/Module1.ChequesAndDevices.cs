@@ -580,7 +580,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe std.acg* InitEmptyPair(std.acg* _this, std._One_then_variadic_args_t A_0, std.acd* _Val1, std._Zero_then_variadic_args_t* _Dummy1)
+	internal static unsafe std.acg* InitEmptyPair(std.acg* _this, std._One_then_variadic_args_t _Tag, std.acd* _Val1, std._Zero_then_variadic_args_t* _Dummy1)
 	{
 		*(int*)_this = 0;
 		*(int*)((nint)_this + 4) = 0;

@@ -247,7 +247,7 @@ internal partial class Module1
 		return found != _Last && !(*_Val < *found);
 	}
 
-	internal static unsafe boost.hh* ManageFunction(boost.hh* functor, boost.detail.function.function_buffer* function_obj_ptr, std.du a0, std.du a1)
+	internal static unsafe boost.hh* InvokeFinder(boost.hh* functor, boost.detail.function.function_buffer* function_obj_ptr, std.du a0, std.du a1)
 	{
 		FindSeparators((boost.algorithm.detail.gf*)function_obj_ptr, functor, a0, a1);
 		return functor;

@@ -135,11 +135,11 @@ namespace Brarovo.NativeInterop.Tests
 			for (int compress = 1; compress >= 0; compress--)
 			{
 				*(int*)(f + 4) = compress;
-				Module1.ManageFunction((boost.hh*)r, (boost.detail.function.function_buffer*)f, *(std.du*)ends, *(std.du*)(ends + 4));
+				Module1.InvokeFinder((boost.hh*)r, (boost.detail.function.function_buffer*)f, *(std.du*)ends, *(std.du*)(ends + 4));
 				Assert.True(N.W(r, 0) == (int)(text + 2) && N.W(r, 4) == (int)(text + 3 + 2 * compress));
 			}
 			*(char**)(ends + 4) = text + 2;
-			Module1.ManageFunction((boost.hh*)r, (boost.detail.function.function_buffer*)f, *(std.du*)ends, *(std.du*)(ends + 4));
+			Module1.InvokeFinder((boost.hh*)r, (boost.detail.function.function_buffer*)f, *(std.du*)ends, *(std.du*)(ends + 4));
 			Assert.True(N.W(r, 0) == (int)(text + 2) && N.W(r, 4) == (int)(text + 2));
 
 			byte* i1 = N.New(52), i2 = N.New(52);
